@@ -105,6 +105,9 @@ public abstract class ActiveSkill {
     public virtual bool IsHitable() {
         return true;
     }
+    protected static float CalcFinalCooltime(float baseCooltime, float atkSpeedMul) {
+        return Skill.CalcFinalCooltime(baseCooltime, atkSpeedMul);
+    }
     public abstract void Start(float atkSpeedMul);
     public abstract void Finish(bool isKnockbackFinish = false);
     public abstract void HandleSpriteAniEvent(SpriteAni.SpriteAniEvent spriteAniEvent, SpriteAni spriteAni);

@@ -53,7 +53,7 @@ public class BattleObjMgr
 	/// The old map and every entity are torn down before the new map is built, so nothing from the
 	/// previous map survives into it.
 	/// </summary>
-	public void ResetGameObjs( string mapId, bool createHero )
+	public void ResetGameObjs( string mapId, bool createHero = true )
 	{
 		if( this._map != null )
 		{
@@ -139,7 +139,7 @@ public class BattleObjMgr
 			for( int i = 0; i < MainFrame._userData.GetEqItemSlotCnt(); i++ )
 			{
 				EqItemId eqItemId = MainFrame._userData.GetEqItemSlotItemId( i );
-				if( eqItemId != EqItemId.None )
+				if( eqItemId != EqItemId.Invalid )
 				{
 					int cnt = MainFrame._userData.GetEqItemCnt( eqItemId );
 					for( int j = 0; j < cnt; j++ )

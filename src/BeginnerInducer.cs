@@ -26,7 +26,7 @@ public class BeginnerInducer
 	/// </summary>
 	public static bool EquipDrone1()
 	{
-		if( 1 == MainFrame._userData.GetEqItemSlotCnt() && EqItemId.None == MainFrame._userData.GetEqItemSlotItemId( 0 ) )
+		if( 1 == MainFrame._userData.GetEqItemSlotCnt() && EqItemId.Invalid == MainFrame._userData.GetEqItemSlotItemId( 0 ) )
 		{
 			if( 0 == MainFrame._userData.GetEqItemExpandCnt( EqItemId.Drone1 ) )
 			{

@@ -107,7 +107,7 @@ public class BtMonsterMgr {
 	/// unless too many are alive. Phases past the last table phase reuse that phase's row with
 	/// levels raised by the excess.
 	/// </summary>
-	public void SpawnMonsterSet(int paramPhaseNo, bool spawnBoss) {
+	public void SpawnMonsterSet(int paramPhaseNo, bool spawnBoss = false) {
 		List<SpawnData> spawnDataList = new List<SpawnData>();
 
 		int physicalPhaseNo = Mathf.Min(paramPhaseNo, MonsterUtil._physicalFinalPhaseNo);

@@ -131,7 +131,7 @@ public abstract class Character : DamageableEntity
         return atkInt;
     }
 
-    public int GetAtkValue(float rate, int criMul = 1)
+    public int GetAtkValue(float rate = 1f, int criMul = 1)
     {
         return GetAtkValue(CalcAtk(), rate, criMul);
     }
@@ -242,7 +242,7 @@ public abstract class Character : DamageableEntity
             int atkPowerIncPctg = 0;
             for (int n = 0; n < _passiveSkillList.Count; n++)
             {
-                if (_passiveSkillList[n].GetSkillType() == Skill.Type.Passive_AttackPower)
+                if (_passiveSkillList[n].GetSkillType() == PassiveSkill.Type.AttackPower)
                 {
                     atkPowerIncPctg += (_passiveSkillList[n] as AttackPower)._setting.atkAddPctg;
                 }
@@ -874,7 +874,7 @@ public abstract class Character : DamageableEntity
     /// Call only on a living target with positive damage during battle. Heroes always take exactly
     /// 1. Immune targets take nothing, and self-explosion is not expected while immune.
     /// </summary>
-    public override void SetDamage(Character attacker, int damage, bool isCritical, bool isSelfExploded)
+    public override void SetDamage(Character attacker, int damage, bool isCritical = false, bool isSelfExploded = false)
     {
         Util.Assert(MainFrame._state == MainFrame.State.Battle);
         Util.Assert(IsAlive() == true);

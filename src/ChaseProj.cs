@@ -41,7 +41,7 @@ public class ChaseProj : Projectile {
     /// projectile pool and given back in Deactivate. Only "DroneB" and "DinoFlame" sample names are
     /// accepted.
     /// </summary>
-    public void Activate(Character owner, string projSampleName, float speed, float angVel, Vector3 initialLocalPos, Vector3 initialAdvDir, string hitEffName, string shotSnd, string hitSnd, float atkPowerRate = 1f, float kbackDist = 0f, float stiffDur = 0f) {
+    public void Activate(Character owner, string projSampleName, float speed, float angVel, Vector3 initialLocalPos, Vector3 initialAdvDir, string hitEffName, string shotSnd = "", string hitSnd = "", float atkPowerRate = 1f, float kbackDist = 0f, float stiffDur = 0f) {
         Util.Assert(_isActive == false);
         _isActive = true;
         _speed = speed;

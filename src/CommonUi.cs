@@ -235,7 +235,7 @@ public class CommonUi
 			Vector3 localPos = itemIconsBaseLocalPos + new Vector3(itemIdx % _itemIconHorMaxCnt * _itemIconInterval, itemIdx / _itemIconHorMaxCnt * -_itemIconInterval, 0.0f);
 			eqItemIcon.SetLocalPos(localPos);
 			EqItemId eqItemId = MainFrame._userData.GetEqItemSlotItemId(iIdx);
-			if (eqItemId != EqItemId.NONE) {
+			if (eqItemId != EqItemId.Invalid) {
 				eqItemIcon.SetIcon(EqItemIcon.IconType.EqItem, eqItemId.ToString());
 				eqItemIcon.SetCnt(MainFrame._userData.GetEqItemCnt(eqItemId));
 			}
@@ -295,7 +295,7 @@ public class CommonUi
 		// match the number of icons drawn.
 		int heroAttrUpgradeCnt = 0;
 		foreach (KeyValuePair<UpgItemId, int> kvp in hero._upgradeMgr._upgradeLvDict) {
-			if (UpgItemUtil.GetUpgradeTargetEqItemId(kvp.Key) == EqItemId.NONE && kvp.Value > 0) {
+			if (UpgItemUtil.GetUpgradeTargetEqItemId(kvp.Key) == EqItemId.Invalid && kvp.Value > 0) {
 				heroAttrUpgradeCnt++;
 			}
 		}
@@ -326,7 +326,7 @@ public class CommonUi
 		// Refresh heroAttrUpgrades.
 		int upgradeIconIdx = 0;
 		foreach (KeyValuePair<UpgItemId, int> kvp in hero._upgradeMgr._upgradeLvDict) {
-			if (UpgItemUtil.GetUpgradeTargetEqItemId(kvp.Key) == EqItemId.NONE && kvp.Value > 0) {
+			if (UpgItemUtil.GetUpgradeTargetEqItemId(kvp.Key) == EqItemId.Invalid && kvp.Value > 0) {
 				if (_heroUpgradeIconList.Count == upgradeIconIdx) {
 					UpgItemIcon icon = UpgItemIcon.Create(_heroInfoTr, "Common_HeroAttrUpg_" + upgradeIconIdx, 0.6f);
 					_heroUpgradeIconList.Add(icon);

@@ -27,7 +27,7 @@ public class CountDown
 		_tr.gameObject.SetActive(false);
 	}
 
-	public void Start(HandleCountDownFinished finishedCb, List<GameObject> activeOffGoList)
+	public void Start(HandleCountDownFinished finishedCb, List<GameObject> activeOffGoList = null)
 	{
 		_isActive = true;
 		_finishedCb = finishedCb;

@@ -47,7 +47,7 @@ public abstract class DamageableEntity // Character, SealStone, Box.
     public abstract bool IsAlive();
     public abstract void Uninit();
     public abstract void Update();
-    public abstract void SetDamage(Character attacker, int damage, bool isCritical, bool isSelfExploded);
+    public abstract void SetDamage(Character attacker, int damage, bool isCritical = false, bool isSelfExploded = false);
     /// <summary>
     /// Knockback distance carries its sign, so a negative value pushes left.
     /// </summary>

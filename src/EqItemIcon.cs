@@ -20,7 +20,7 @@ public class EqItemIcon : MonoBehaviour {
 	/*****************************************************
 	 * public function
 	 * **************************************************/
-	public static EqItemIcon Create(Transform parent, string goName, float scale, int baseDepth)
+	public static EqItemIcon Create(Transform parent, string goName, float scale, int baseDepth = 0)
 	{
 		// The prefab is found once under the UI root and cached for every later Create.
 		// MainFrame._uiRootTr must be set before the first call.

@@ -145,7 +145,7 @@ public class EqItemPage {
 				eqItemIcon.SetCnt(eqItemCnt);
 
 				var use = MainFrame._userData.ContainsInEqItemSlots(eqItemId);
-				eqItemIcon.SetUse(use ? EqItemIcon.UseType.Use : EqItemIcon.UseType.NoUse);
+				eqItemIcon.SetUse(use ? EqItemIcon.UseType.Use : EqItemIcon.UseType.NotUse);
 
 				var unlock = Unlock.IsEqItemUnlocked(eqItemId);
 				eqItemIcon.SetUnlock(unlock);

@@ -59,7 +59,7 @@ public class FxMgr
 		return newFx;
 	}
 
-	public Fx Play_LocalPos(string fxName, Vector3 fxLocalPos, float dir, bool loop = false)
+	public Fx Play_LocalPos(string fxName, Vector3 fxLocalPos, float dir = 1f, bool loop = false)
 	{
 		// Find available fx.
 		Fx newFx = null;

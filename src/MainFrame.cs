@@ -287,7 +287,7 @@ public class MainFrame : MonoBehaviour
     {
         switch (result)
         {
-            case CommonUi.ConfirmBoxResult.Yes:
+            case CommonUi.ConfirmBoxResult.Confirm:
                 Application.Quit();
                 break;
         }

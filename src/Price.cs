@@ -45,7 +45,7 @@ public class Price
 		return curLv * Price.kGemPerSkillLvUpCnt;
 	}
 
-	public static void GetPreUpgItemCost(UpgItemId spItemId, ref CostType costType, ref int cost)
+	public static void GetPreUpgItemCost(UpgItemId spItemId, out CostType costType, out int cost)
 	{
 		costType = CostType.Gem;
 		cost = 200;

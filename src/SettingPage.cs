@@ -79,7 +79,7 @@ public class SettingPage
 
     void OnConfirmSaveGameData(CommonUi.ConfirmBoxResult result)
     {
-        if (result == CommonUi.ConfirmBoxResult.OK)
+        if (result == CommonUi.ConfirmBoxResult.Confirm)
         {
             string cloudData = MainFrame._userData.UserDataToStream();
             MainFrame._gpgsMgr.SaveToCloud(cloudData);
@@ -88,7 +88,7 @@ public class SettingPage
 
     void OnConfirmLoadGameData(CommonUi.ConfirmBoxResult result)
     {
-        if (result == CommonUi.ConfirmBoxResult.OK)
+        if (result == CommonUi.ConfirmBoxResult.Confirm)
         {
             MainFrame._gpgsMgr.LoadFromCloud(null);
         }

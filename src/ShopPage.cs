@@ -275,7 +275,7 @@ public class ShopPage
 
     void OnConfirmPurchaseNoADS(CommonUi.ConfirmBoxResult result)
     {
-        if (result == CommonUi.ConfirmBoxResult.OK)
+        if (result == CommonUi.ConfirmBoxResult.Confirm)
         {
             UnityIAP.BuyProductID(ProductID.NoAds);
         }

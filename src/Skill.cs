@@ -26,7 +26,7 @@ public class Skill
 	/// Reads the skill's data template and replaces placeholders with config values and with the
 	/// per-level attributes.
 	/// </summary>
-	public static string GetSkillData(int skillId, int skillLv)
+	public static string GetSkillData(int skillId, int skillLv = Balancing._initialSkillLv)
 	{
 		string skillData = Db.GetStr(Table.Name.skill, skillId.ToString(), "data");
 		skillData = skillData.Replace("HERO_ATK_RANGE", string.Format("{0:0.0}", Config._heroAtkRange));

@@ -8,7 +8,7 @@ public class SkillIcon : MonoBehaviour {
 	/*****************************************************
 	 * public function
 	 * **************************************************/
-	public static SkillIcon Create(Transform parent, string goName, float scale, int baseDepth)
+	public static SkillIcon Create(Transform parent, string goName, float scale, int baseDepth = 0)
 	{
 		if (_prefabGo == null) {
 			Transform go = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/SkillIcon");

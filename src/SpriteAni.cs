@@ -11,6 +11,11 @@ public class SpriteAni
     {
         SpriteSet,
         End,
+        // The attack skills wait for these to fire on their frame. Each is raised with SpriteSet,
+        // once per sprite shown (the first one included), never every frame.
+        SpriteBegin,
+        IndexChange,
+        Update,
     }
 
     // Delegate
@@ -116,6 +121,9 @@ public class SpriteAni
 
         if (_spriteAniEventHandelr != null) {
             _spriteAniEventHandelr (SpriteAniEvent.SpriteSet, this);
+            _spriteAniEventHandelr (SpriteAniEvent.SpriteBegin, this);
+            _spriteAniEventHandelr (SpriteAniEvent.IndexChange, this);
+            _spriteAniEventHandelr (SpriteAniEvent.Update, this);
         }
     }
 

@@ -20,6 +20,18 @@ public class Tile
         Jump = 1 << 4,
         HeroSpawn = 1 << 5,
         SealStone = 1 << 6,
+        // The map edge. No tile is given it yet: Map.GetTileType answers Solid outside the map.
+        Edge = 1 << 7,
+    }
+
+    /// <summary>
+    /// Type masks by what a tile does to a walker: Solid blocks it on every side, and Meetable
+    /// (Solid or Bridge) is what it can stand on.
+    /// </summary>
+    public enum Property
+    {
+        Solid = (int)Type.Solid,
+        Meetable = (int)(Type.Solid | Type.Bridge),
     }
 
     public string _tileDesc = string.Empty;

@@ -15,7 +15,7 @@ public class UpgItemIcon : MonoBehaviour {
 	/*****************************************************
 	 * public function
 	 * **************************************************/
-	public static UpgItemIcon Create(Transform parent, string goName, float scale, int baseDepth)
+	public static UpgItemIcon Create(Transform parent, string goName, float scale = 1f, int baseDepth = 0)
 	{
 		if (_prefabGo == null) {
 			Transform go = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/UpgItemIcon");

@@ -846,7 +846,7 @@ public class UserData
     // <summary>
     // 挑戦中のメインストーリーSTAGE番号とフェーズ番号取得.
     // </summary>
-    public void GetTryingStageData( ref int tryingStageNo, ref int tryingStageClearPhaseNo )
+    public void GetTryingStageData( out int tryingStageNo, out int tryingStageClearPhaseNo )
     {
         tryingStageNo = _recordData.hero2RecordData.tryingStageNo;
         // 51 is the endless stage: its phase count is kept in infiniteStageClearPhaseNo, not in

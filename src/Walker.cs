@@ -62,7 +62,7 @@ public class Walker : Character
 	private Vector3 _moveDirBeginLocalPos = Vector3.zero;
 	private Vector3 _jumpBeginLocalPos = Vector3.zero;
 
-	public override void Init(string chId, int lv, Team team, int monsterSpawnPhaseNo, Character.MonsterGrade monsterGrade, Vector3 spawnLocalPos, bool isHero, List<EqItemId> eqItemIdList, Character parent)
+	public override void Init(string chId, int lv, Team team, int monsterSpawnPhaseNo, Character.MonsterGrade monsterGrade, Vector3 spawnLocalPos, bool isHero, List<EqItemId> eqItemIdList, Character parent = null)
 	{
 		base.Init(chId, lv, team, monsterSpawnPhaseNo, monsterGrade, spawnLocalPos, isHero, eqItemIdList, parent);
 
@@ -512,7 +512,7 @@ public class Walker : Character
 
 		if (IsHero() == true)
 		{
-			MainFrame._soundMgr.PlayFx(isStepOnMonsterJump ? SoundMgr.FxType.MonsterJump : SoundMgr.FxType.HeroJump);
+			MainFrame._soundMgr.PlayFx(isStepOnMonsterJump ? SoundMgr.FxType.HeroStepon : SoundMgr.FxType.HeroJump);
 		}
 		return true;
 	}

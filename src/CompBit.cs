@@ -1,0 +1,11 @@
+/// <summary>
+/// Tile.Type masks for Map.FindFirstMeetTile. Land is what a falling object lands on, bridges
+/// included; MovingF is only what stops movement, so a sonic wave passes bridges and a dropped
+/// hammer falls through them.
+/// </summary>
+public class CompBit
+{
+	public const int Land = (int)(Tile.Type.Solid | Tile.Type.Bridge);
+
+	public const int MovingF = (int)Tile.Type.Solid;
+}
