@@ -39,6 +39,29 @@ public static class Fresh
     }
 
     /// <summary>
+    /// Starts the game as the runner does and runs its first second of frames.
+    /// </summary>
+    public static Host StartGame()
+    {
+        var host = new Host();
+        host.Start();
+        host.Wait(1f);
+        return host;
+    }
+
+    /// <summary>
+    /// The player's record as if the stages up to the given one had been cleared, through
+    /// UserData's own method.
+    /// </summary>
+    public static void ClearStagesBelow(int tryingStageNo)
+    {
+        int trying, phase;
+        MainFrame._userData.GetTryingStageData(out trying, out phase);
+        for (int stageNo = trying; stageNo < tryingStageNo; stageNo++)
+            MainFrame._userData.SetNewClearStageNo(stageNo);
+    }
+
+    /// <summary>
     /// Runs a static method of the test class in another fresh copy: the next start of the game,
     /// with the same data folder.
     /// </summary>

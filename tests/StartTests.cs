@@ -8,8 +8,7 @@ public class StartTests
     {
         if (Fresh.Run(this)) return;
 
-        var host = new Host();
-        host.Start();
+        Host host = Fresh.StartGame();
         host.Wait(10f);
 
         Assert.True(MainFrame._lobby._titlePage._isActive);
