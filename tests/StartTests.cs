@@ -13,6 +13,32 @@ public class StartTests
 
         Assert.True(MainFrame._lobby._titlePage._isActive);
         Assert.Contains("Version \"v0.902(23)\"", host.Show("UI/Lobby/Title"));
+        Assert.Empty(MainFrame._battleObjMgr._monsterTeamEntityList);
+        Assert.Equal(0, MainFrame._assertFailedCnt);
+        Assert.Equal(0, MainFrame._exceptionCnt);
+    }
+
+    [Fact]
+    public void TheSaveIsLoadedAtTheNextStart()
+    {
+        if (Fresh.Run(this)) return;
+
+        Host host = Fresh.StartGame();
+        host.Click("UI/Lobby/Title/Bn_Free_GetGold");
+        MainFrame._userData.SetMonsterNewClearLv("Slime", 1);
+        Assert.Equal(11000, MainFrame._userData.GetCurGold());
+
+        Fresh.Restart(typeof(StartTests), nameof(NextStart));
+    }
+
+    public static void NextStart()
+    {
+        Host host = Fresh.StartGame();
+        host.Wait(10f);
+
+        Assert.Equal(11000, MainFrame._userData.GetCurGold());
+        Assert.Contains("Bn_Free_GetGold [disabled]", host.Show("UI/Lobby/Title"));
+        Assert.Single(MainFrame._battleObjMgr._monsterTeamEntityList);
         Assert.Equal(0, MainFrame._assertFailedCnt);
         Assert.Equal(0, MainFrame._exceptionCnt);
     }
