@@ -111,11 +111,15 @@ public class Host
         return true;
     }
 
+    /// <summary>
+    /// A key held for the given time (default one frame), then a frame with it released.
+    /// </summary>
     public void Key(KeyCode key, float seconds = 0f)
     {
         Input.SetKey(key, true);
         RunFrames(seconds > 0f ? ToFrames(seconds) : 1);
         Input.SetKey(key, false);
+        RunFrames(1);
     }
 
     /// <summary>

@@ -102,6 +102,9 @@ public class BattleMainPage
     {
         for (int i = 0; i < _upperLayerActiveOffTrList.Count; i++)
         {
+            // The next-phase button comes back only where BattlePlayMgr.Init showed it.
+            if (active && _upperLayerActiveOffTrList[i] == _nextPhaseButtonTr && !(MainFrame._battle._playMgr is BattlePlayMgr && Unlock.IsMovePhaseUnlocked()))
+                continue;
             _upperLayerActiveOffTrList[i].gameObject.SetActive(active);
         }
     }

@@ -200,9 +200,9 @@ public class BtMonsterMgr {
 			Vector3 spawnMaxPos = Vector2.zero;
 			{
 				Vector2i heroTilePos = MainFrame._battleObjMgr._hero.GetTilePos();
-				// A hero in midair is measured from the ground tile below, so the spawn line is on
-				// the floor.
-				if (MainFrame._battleObjMgr._hero._isMidair) {
+				// A hero in midair, or dashing over a gap, is measured from the ground tile below,
+				// so the spawn line is on the floor.
+				if (MainFrame._battleObjMgr._hero._isMidair || MainFrame._battleObjMgr._hero.IsSkillMove()) {
 					Tile placeableTile = MainFrame._battleObjMgr._map.FindFirstMeetTile(12, heroTilePos.x, heroTilePos.y, Dir.Down);
 					Util.Assert(heroTilePos.x == placeableTile._x);
 					heroTilePos.y = placeableTile._y + 1;

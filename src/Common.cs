@@ -14,14 +14,12 @@ public class Common
 
 	public void Handle_SeeAds_GetDiamond_Finished()
 	{
-		// Grants a fixed 200 gems, while the message shows AdsReward._rewardValue, so the two must
-		// be kept equal by hand.
 		int gemAmount = 200;
 		MainFrame._userData.AddGem(gemAmount);
 		// Stores the grant time in UTC Unix time for the ad cooldown.
 		MainFrame._userData._seeAdsGemGetUnixTime = Util.GetUnixTime_UtcNow();
 		MainFrame._commonUi.RefreshMoney();
-		string text = string.Format(Db.GetStr(Table.Name.str, "bepaid_dia", "str_" + MainFrame._userData._languageCode), AdsReward._rewardValue);
+		string text = string.Format(Db.GetStr(Table.Name.str, "bepaid_dia", "str_" + MainFrame._userData._languageCode), gemAmount);
 		MainFrame._commonUi.ShowDisappearCenterMsg(text, 50, 3f, 0f, true);
 	}
 }

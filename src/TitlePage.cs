@@ -173,6 +173,9 @@ public class TitlePage
 
         switch (uiButtonTr.gameObject.name)
         {
+            case "Bn_Achievement":
+                _achievementPage.Activate();
+                break;
             case "Bn_Rate":
                 Application.OpenURL("market://details?id=com.DrasaFen.TitanHunter");
                 break;

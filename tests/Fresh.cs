@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>
 /// On a phone every start of the game is a new process. Each test body runs in its own copy of
 /// the game's assemblies, so the game's static state starts fresh as it does on a phone, with its
-/// own data folder for the save and the cloud save.
+/// own data folder for the save and the cloud save, on a phone set to English.
 /// </summary>
 public static class Fresh
 {
@@ -27,6 +27,7 @@ public static class Fresh
         string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
         try
         {
             RunIsolated(test.GetType().FullName, method);

@@ -12,6 +12,8 @@ namespace UnityEngine
 		internal bool _activeSelf = true;
 		// A blank child made by GetChild(0) on an empty node; its clones start active.
 		internal bool _isAutoTemplate;
+		// Made by Transform.Find for a node the scene would hold.
+		internal bool _madeByFind;
 
 		public GameObject() : this("New Game Object")
 		{

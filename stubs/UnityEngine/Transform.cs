@@ -1,6 +1,8 @@
 // Stands in for UnityEngine.Transform, and for the scene: there is no scene file, so Find makes each
-// missing node on demand (active, blank, identity local transform), and GetChild(0) on a node with no
-// children makes one blank inactive child, the template the scene would hold for a pool.
+// missing node on demand (active, blank, identity local transform), and GetChild(0) on such a node
+// with no children makes one blank inactive child, the template the scene would hold for a pool.
+// On any other node (a pool's template or a copy of it) that child is the object's content, and
+// starts active.
 // Placeholder body: when Find makes a node named "BodyBoxCols" it also makes one child "Body" with a
 // BoxCollider2D of size (100,100), offset (0,50): the body box of a placeholder model whose
 // placeholder sprite is 100x100 with a bottom pivot, so the characters' hit tests have a body.
@@ -61,8 +63,8 @@ namespace UnityEngine
 			if (index == 0 && _children.Count == 0)
 			{
 				GameObject template = new GameObject("Template", false);
-				template._activeSelf = false;
-				template._isAutoTemplate = true;
+				template._activeSelf = !_gameObject._madeByFind;
+				template._isAutoTemplate = _gameObject._madeByFind;
 				template._transform._parent = this;
 				_children.Add(template._transform);
 				return template._transform;
@@ -114,6 +116,7 @@ namespace UnityEngine
 		Transform MakeChild(string name)
 		{
 			GameObject go = new GameObject(name, false);
+			go._madeByFind = true;
 			go._transform._parent = this;
 			_children.Add(go._transform);
 			if (name == "BodyBoxCols")
