@@ -101,7 +101,7 @@ public class BattleFlowTests
         Fresh.Restart(typeof(BattleFlowTests), nameof(BoostLastsTwoHours));
     }
 
-    public static void BoostLastsTwoHours()
+    static void BoostLastsTwoHours()
     {
         Fresh.StartGame();
         Assert.InRange(MainFrame._userData.GetPreUpgItemRemainedSec(UpgItemId.CharCrit), 7190, 7200);
@@ -193,7 +193,7 @@ public class BattleFlowTests
         Fresh.Restart(typeof(BattleFlowTests), nameof(EarningsAreKept));
     }
 
-    public static void EarningsAreKept()
+    static void EarningsAreKept()
     {
         Fresh.StartGame();
         Assert.True(MainFrame._userData.GetCurGold() >= 10040 && MainFrame._userData.GetCurGem() >= 3003);

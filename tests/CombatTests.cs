@@ -323,7 +323,7 @@ public class CombatTests
         Fresh.Restart(typeof(CombatTests), nameof(PastFiftyPhasesTheInfiniteStageIsHard));
     }
 
-    public static void PastFiftyPhasesTheInfiniteStageIsHard()
+    static void PastFiftyPhasesTheInfiniteStageIsHard()
     {
         Host host = Fresh.StartGame();
         MainFrame._userData.SetNewClearPhaseNo(51, 50);

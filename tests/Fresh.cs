@@ -76,7 +76,7 @@ public static class Fresh
         var context = new CopyContext();
         Assembly tests = context.LoadFromAssemblyPath(typeof(Fresh).Assembly.Location);
         Type type = tests.GetType(typeName);
-        MethodInfo body = type.GetMethod(method);
+        MethodInfo body = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         try
         {
             body.Invoke(body.IsStatic ? null : Activator.CreateInstance(type), null);

@@ -159,7 +159,7 @@ public class LobbyTests
         Fresh.Restart(typeof(LobbyTests), nameof(StartsWithTheCloudSave));
     }
 
-    public static void StartsWithTheCloudSave()
+    static void StartsWithTheCloudSave()
     {
         Fresh.StartGame();
         Assert.Equal(11000, MainFrame._userData.GetCurGold());

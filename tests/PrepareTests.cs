@@ -74,7 +74,7 @@ public class PrepareTests
         Fresh.Restart(typeof(PrepareTests), nameof(SkillLevelIsKept));
     }
 
-    public static void SkillLevelIsKept()
+    static void SkillLevelIsKept()
     {
         Fresh.StartGame();
         Assert.Equal(3, MainFrame._userData.GetSkillLv(1021));
@@ -129,7 +129,7 @@ public class PrepareTests
         Fresh.Restart(typeof(PrepareTests), nameof(LeafIsKeptInTheSlot));
     }
 
-    public static void LeafIsKeptInTheSlot()
+    static void LeafIsKeptInTheSlot()
     {
         Fresh.StartGame();
         Assert.Equal(EqItemId.Leaf, MainFrame._userData.GetEqItemSlotItemId(0));

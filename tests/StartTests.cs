@@ -31,7 +31,7 @@ public class StartTests
         Fresh.Restart(typeof(StartTests), nameof(NextStart));
     }
 
-    public static void NextStart()
+    static void NextStart()
     {
         Host host = Fresh.StartGame();
         host.Wait(10f);
