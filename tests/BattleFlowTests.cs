@@ -24,12 +24,6 @@ public class BattleFlowTests
         return host;
     }
 
-    static void NoErrors()
-    {
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
-    }
-
     [Fact]
     public void StageSelectCentresTheTriedStageAndStartsOnlyAnOpenOne()
     {
@@ -57,7 +51,7 @@ public class BattleFlowTests
         host.Click(Select + "Bn_StartBattle");
         Assert.Equal(MainFrame.State.Battle, MainFrame._state);
         Assert.Equal(2, MainFrame._battle._stageNo);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -73,7 +67,7 @@ public class BattleFlowTests
         Assert.Contains("Label \"STAGE 1 FINAL\"", host.Show(Main + "StageProgress"));
         Assert.False(MainFrame._battle._preUpgItemPage._isActive);    // boost not unlocked yet
         Assert.False(MainFrame._battle.IsPause());
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -97,7 +91,7 @@ public class BattleFlowTests
         host.Click(Boost + "Bn_StartBattle");    // the last bought is applied
         Assert.Equal(5, MainFrame._battleObjMgr._hero._upgradeMgr.GetUpgradeLv(UpgItemId.CharAtkSpeed));
         Assert.False(MainFrame._battle.IsPause());
-        NoErrors();
+        Fresh.AssertNoErrors();
         Fresh.Restart(typeof(BattleFlowTests), nameof(BoostLastsTwoHours));
     }
 
@@ -120,7 +114,7 @@ public class BattleFlowTests
         Assert.False(host.Click(Main + "Bn_NextPhase"));    // phase 2 not beaten yet
         host.Wait(1.7f);
         Assert.Contains(MainFrame._battleObjMgr._monsterTeamEntityList, m => m.IsBossMonster() && m._monsterSpawnPhaseNo == 2);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -167,7 +161,7 @@ public class BattleFlowTests
         host.Click(Main + "Bn_Pause");    // refused with the hero dead
         Assert.False(MainFrame._battle._pausePage._isActive);
         Assert.Equal(1f, Time.timeScale);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -189,7 +183,7 @@ public class BattleFlowTests
         Assert.Equal(Lobby.Page.BattlePrepare, MainFrame._lobby._curPage);
         Assert.Equal(gold, MainFrame._userData.GetCurGold());
         Assert.Equal(gem, MainFrame._userData.GetCurGem());
-        NoErrors();
+        Fresh.AssertNoErrors();
         Fresh.Restart(typeof(BattleFlowTests), nameof(EarningsAreKept));
     }
 
@@ -224,6 +218,6 @@ public class BattleFlowTests
         host.Click("UI/Battle/Result/Bn_BackToLobby");
         Console.SetOut(stdout);
         Assert.Contains("[AdMob] Interstitial shown", log.ToString());
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 }

@@ -80,12 +80,6 @@ public class CombatTests
         return clearPhaseNo;
     }
 
-    static void NoErrors()
-    {
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
-    }
-
     [Fact]
     public void HeroRunsTurnsJumpsOnceMoreWithALeafAndFiresSkillsThatCoolDown()
     {
@@ -120,7 +114,7 @@ public class CombatTests
         host.Touch(Ctrl + "Bn_C");    // dash
         host.Wait(0.5f);
         Assert.True(Hero._tr.localPosition.x > x + 300f);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -141,7 +135,7 @@ public class CombatTests
         host.Wait(2f);
         Assert.Equal(1, PlayMgr._curPhaseNo);
         Assert.Contains(MainFrame._battleObjMgr._monsterTeamEntityList, m => m.IsBossMonster());
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -162,7 +156,7 @@ public class CombatTests
         float dropTime = Time.time;
         WaitUntil(host, () => !gold.gameObject.activeSelf, 20f);    // left lying: gone after 15 s
         Assert.InRange(Time.time - dropTime, 15f, 16f);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -193,7 +187,7 @@ public class CombatTests
         }
         Assert.Superset(new System.Collections.Generic.HashSet<string> { "Cow:CowBarrelAtk", "CowBarrel" }, skills);
         Assert.True(Hero.IsDead());
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -217,7 +211,7 @@ public class CombatTests
         Assert.True(DamageShown(host, 100));
         Assert.NotNull(FirstShown(host, "HpBars"));
         Assert.Equal(2, Hero._hp);    // 2 s of safety
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -238,7 +232,7 @@ public class CombatTests
         WaitUntil(host, () => PlayMgr._state == BattlePlayMgr.State.Gameover, 30f);
         Assert.Equal(gold, MainFrame._userData.GetCurGold());    // a replay pays nothing
         Assert.Equal(1, MainFrame._userData.GetClearStageNo());
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -258,7 +252,7 @@ public class CombatTests
         float x = Hero._tr.localPosition.x;
         host.Touch(Ctrl + "Bn_Right", 0.5f);    // a dead hero does not move
         Assert.Equal(x, Hero._tr.localPosition.x);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     /// <summary>Walks the floor from end to end and each bridge, where the guide notes lie.</summary>
@@ -302,7 +296,7 @@ public class CombatTests
         WaitUntil(host, () => MainFrame._battle._resultPage._isActive, 8f);
         Assert.True(MainFrame._battle._resultPage._isActive);
         Assert.Equal(10500, MainFrame._userData.GetCurGold());    // a replay pays nothing
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -319,7 +313,7 @@ public class CombatTests
         Assert.Equal(2, BeatenPhases());
         WaitUntil(host, () => PlayMgr._curPhaseNo == 3, 3f);
         Assert.Contains("\"INFINITE NORMAL (3/50)\"", host.Show("UI/Battle/Main/StageProgress"));
-        NoErrors();
+        Fresh.AssertNoErrors();
         Fresh.Restart(typeof(CombatTests), nameof(PastFiftyPhasesTheInfiniteStageIsHard));
     }
 

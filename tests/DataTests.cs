@@ -37,7 +37,6 @@ public class DataTests
             string aniObject = Db.GetStr(Table.Name.character, chId, "ani_object_name");
             Assert.NotNull(MainFrame._aniInfoMgr.GetAniInfo(aniObject, "Idle"));
         }
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
+        Fresh.AssertNoErrors();
     }
 }

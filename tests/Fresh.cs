@@ -51,6 +51,15 @@ public static class Fresh
     }
 
     /// <summary>
+    /// The game counts its own failed asserts and caught exceptions; a clean path leaves both 0.
+    /// </summary>
+    public static void AssertNoErrors()
+    {
+        Assert.Equal(0, MainFrame._assertFailedCnt);
+        Assert.Equal(0, MainFrame._exceptionCnt);
+    }
+
+    /// <summary>
     /// The player's record as if the stages up to the given one had been cleared, through
     /// UserData's own method.
     /// </summary>

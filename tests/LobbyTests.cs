@@ -7,12 +7,6 @@ using Xunit;
 /// </summary>
 public class LobbyTests
 {
-    static void AssertNoErrors()
-    {
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
-    }
-
     static void PlayBattle(Host host)
     {
         host.Click("UI/Lobby/Title/Bn_PrepareBattle");
@@ -37,7 +31,7 @@ public class LobbyTests
         Assert.False(host.Click("UI/Lobby/Title/Bn_Free_GetGold"));
         host.Wait(1f);
         Assert.Equal(11000, MainFrame._userData.GetCurGold());
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -57,7 +51,7 @@ public class LobbyTests
         Assert.False(host.Click("UI/Lobby/Title/Bn_SeeAds_GetDiamond"));
         host.Wait(0.1f);
         Assert.Equal(3200, MainFrame._userData.GetCurGem());
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -68,7 +62,7 @@ public class LobbyTests
 
         host.Click("UI/Lobby/Title/Bn_Rate");
         Assert.StartsWith("market://details?id=", Application.lastOpenedURL);
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -84,7 +78,7 @@ public class LobbyTests
         Assert.DoesNotContain("[PlayGames] Leaderboard", ServiceTests.Logged(() => host.Click("UI/Lobby/Title/Bn_Leaderboards")));
         Assert.True(Social.localUser.authenticated);
         Assert.Contains("Please sign in first.", host.Show("UI/Common/NotifyBox"));
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -102,7 +96,7 @@ public class LobbyTests
         Assert.False(host.Resolve("UI/Lobby/Title/Achievement", false).gameObject.activeInHierarchy);
         host.Click("UI/Lobby/Title/Bn_Rate");
         Assert.NotNull(Application.lastOpenedURL);
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -125,7 +119,7 @@ public class LobbyTests
 
         Assert.True(host.Click("UI/Lobby/Shop/Bn_CloseShop"));
         Assert.True(MainFrame._lobby._titlePage._isActive);
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -155,7 +149,7 @@ public class LobbyTests
         host.Click("UI/Common/ConfirmBox/Bn_ConfirmBox_Confirm");
         host.Wait(0.5f);
         Assert.True(host.IsQuit);
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
         Fresh.Restart(typeof(LobbyTests), nameof(StartsWithTheCloudSave));
     }
 
@@ -164,7 +158,7 @@ public class LobbyTests
         Fresh.StartGame();
         Assert.Equal(11000, MainFrame._userData.GetCurGold());
         Assert.Equal(3000, MainFrame._userData.GetCurGem());
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -190,7 +184,7 @@ public class LobbyTests
         host.Click("UI/Common/ConfirmBox/Bn_ConfirmBox_Cancel");
         Assert.Equal(new[] { CommonUi.ConfirmBoxResult.Confirm, CommonUi.ConfirmBoxResult.Cancel }, results);
         Assert.Contains("ConfirmBox (inactive)", host.Show("UI/Common/ConfirmBox"));
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -209,7 +203,7 @@ public class LobbyTests
         Assert.Contains("Msg \"Quit the game?\"", host.Show("UI/Common/ConfirmBox"));
         host.Click("UI/Common/ConfirmBox/Bn_ConfirmBox_Confirm");
         Assert.True(host.IsQuit);
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -232,6 +226,6 @@ public class LobbyTests
         Assert.Contains("Name \"[Upgrade] Attack speed\"", host.Show("UI/Common/NotifyBox"));
         host.Click("UI/Common/NotifyBox/Bn_NotifyBox_Ok");
         Assert.False(MainFrame._commonUi._notifyBox.IsActive());
-        AssertNoErrors();
+        Fresh.AssertNoErrors();
     }
 }

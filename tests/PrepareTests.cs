@@ -14,12 +14,6 @@ public class PrepareTests
         return host;
     }
 
-    static void NoErrors()
-    {
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
-    }
-
     [Fact]
     public void HubShowsUnlockedSkillsAndPointsAtTheFirstSlot()
     {
@@ -34,7 +28,7 @@ public class PrepareTests
         host.Click(Hub + "Bn_CloseBattlePrepare");
         Assert.True(MainFrame._lobby._titlePage._isActive);
         Assert.False(hand.gameObject.activeSelf);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -50,7 +44,7 @@ public class PrepareTests
         string strip = host.Show(Hub + "ItemList");
         Assert.Contains("Monster_0\n    CharSprite\n  Monster_1\n    Unknown\n    BottomLabel \"STAGE 2\"", strip);
         Assert.Equal(-750f, host.Resolve(Hub + "ItemList", false).localPosition.x);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -70,7 +64,7 @@ public class PrepareTests
         Assert.Contains(Db.GetLanguageStr("not_enough_gems"), host.Show("UI/Common/DisappearCenterMsg"));
         host.Click("UI/Lobby/Skill/ItemList/ItemIcon_1");    // 1022, locked
         Assert.False(host.Click("UI/Lobby/Skill/Bn_LvUpSkill_PayGem"));
-        NoErrors();
+        Fresh.AssertNoErrors();
         Fresh.Restart(typeof(PrepareTests), nameof(SkillLevelIsKept));
     }
 
@@ -125,7 +119,7 @@ public class PrepareTests
         host.Click(Eq + "ItemList/ItemIcon_2");
         host.Click(Eq + "Bn_ToggleUse");
         Assert.Contains("Leaf", host.Show("UI/Common/HeroInfo/Common_EqItem_0"));
-        NoErrors();
+        Fresh.AssertNoErrors();
         Fresh.Restart(typeof(PrepareTests), nameof(LeafIsKeptInTheSlot));
     }
 
@@ -151,7 +145,7 @@ public class PrepareTests
         host.Click(Eq + "Bn_UpgradeItem");    // 5000 gold
         Assert.Contains(Db.GetLanguageStr("not_enough_gold_coins"), host.Show("UI/Common/DisappearCenterMsg"));
         Assert.Equal(5, MainFrame._userData.GetEqItemCnt(EqItemId.Drone1));
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -166,6 +160,6 @@ public class PrepareTests
         Assert.Equal("market://details?id=com.example.crossgame", Application.lastOpenedURL);
         host.Click(Eq + "Bn_CloseItemSelect");
         Assert.True(MainFrame._lobby._battlePreparePage._isActive);
-        NoErrors();
+        Fresh.AssertNoErrors();
     }
 }

@@ -52,8 +52,7 @@ public class ServiceTests
         Assert.False(UnityIAP.HasReceipt(ProductID.NoAds));
         Assert.False(MainFrame._commonUi._notifyBox.IsActive());
         Assert.True(host.Click("UI/Lobby/Shop/ItemList/NoAds/Bn_Buy"));
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -74,8 +73,7 @@ public class ServiceTests
         Assert.DoesNotContain("video", Logged(() => host.Click("UI/Lobby/Title/Bn_SeeAds_GetDiamond")));
         Assert.Equal(24200, MainFrame._userData.GetCurGem());
         Assert.Contains("You got 200 gems!", host.Show("UI/Common/DisappearCenterMsg"));
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -95,7 +93,6 @@ public class ServiceTests
         });
         Assert.DoesNotContain("Interstitial shown", playAndGiveUp(170f));
         Assert.Contains("Interstitial shown", playAndGiveUp(15f));
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
+        Fresh.AssertNoErrors();
     }
 }

@@ -14,8 +14,7 @@ public class StartTests
         Assert.True(MainFrame._lobby._titlePage._isActive);
         Assert.Contains("Version \"v0.902(23)\"", host.Show("UI/Lobby/Title"));
         Assert.Empty(MainFrame._battleObjMgr._monsterTeamEntityList);
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
+        Fresh.AssertNoErrors();
     }
 
     [Fact]
@@ -39,7 +38,6 @@ public class StartTests
         Assert.Equal(11000, MainFrame._userData.GetCurGold());
         Assert.Contains("Bn_Free_GetGold [disabled]", host.Show("UI/Lobby/Title"));
         Assert.Single(MainFrame._battleObjMgr._monsterTeamEntityList);
-        Assert.Equal(0, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
+        Fresh.AssertNoErrors();
     }
 }

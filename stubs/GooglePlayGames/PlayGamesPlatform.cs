@@ -22,7 +22,7 @@ namespace GooglePlayGames
 
 		PlayGamesPlatform()
 		{
-			PlayGamesCallbackPump pump = new GameObject("PlayGamesCallbackPump").AddComponent<PlayGamesCallbackPump>();
+			CallbackPump pump = new GameObject("PlayGamesCallbackPump").AddComponent<CallbackPump>();
 			_savedGameClient = new LocalSavedGameClient(pump);
 		}
 

@@ -33,13 +33,13 @@ namespace UnityEngine.Purchasing
 		class StandInStore : IStoreController
 		{
 			public readonly IStoreListener _listener;
-			public readonly StoreCallbackPump _pump;
+			public readonly CallbackPump _pump;
 			readonly ProductCollection _products = new ProductCollection();
 
 			public StandInStore(IStoreListener listener, ConfigurationBuilder builder)
 			{
 				_listener = listener;
-				_pump = new GameObject("StoreCallbackPump").AddComponent<StoreCallbackPump>();
+				_pump = new GameObject("StoreCallbackPump").AddComponent<CallbackPump>();
 				foreach (ProductDefinition definition in builder._products)
 					_products.Add(new Product(definition));
 			}

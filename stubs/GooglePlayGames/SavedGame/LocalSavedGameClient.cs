@@ -2,7 +2,7 @@
 // local folder: the GAME_DATA_DIR environment variable's folder (else the working folder) +
 // "/SavedGames/<filename>". Opening always succeeds; reading a file that does not exist yet gives
 // empty data with Success, as a new cloud slot would; committing writes the bytes. Every answer
-// comes through its callback once, on a later frame (PlayGamesCallbackPump).
+// comes through its callback once, on a later frame (CallbackPump).
 using System;
 using System.IO;
 using UnityEngine;
@@ -11,9 +11,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 {
 	class LocalSavedGameClient : ISavedGameClient
 	{
-		readonly PlayGamesCallbackPump _pump;
+		readonly CallbackPump _pump;
 
-		public LocalSavedGameClient(PlayGamesCallbackPump pump)
+		public LocalSavedGameClient(CallbackPump pump)
 		{
 			_pump = pump;
 		}
