@@ -10,12 +10,6 @@ public class UnityIAP : MonoBehaviour, IStoreListener
 {
 	static IStoreController _storeController;
 
-	void Awake()
-	{
-		// A new scene asks a new store, so nothing is answered from the previous one until it is ready.
-		_storeController = null;
-	}
-
 	void Start()
 	{
 		var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
