@@ -82,7 +82,7 @@ public class PrepareTests
         if (Fresh.Run(this)) return;
         Host host = OpenHub(5);
         host.Click(Hub + "Bn_EqItem");    // opens on the slot entry
-        // The stand-in's scene gives the Buy label's DrasaFenStr no id: one assert on showing it.
+        // The stand-in's scene gives the Buy label's string component no id: one assert on showing it.
         int asserts = MainFrame._assertFailedCnt;
 
         host.Click(Eq + "Bn_PayDiamond");    // 1000 gems
