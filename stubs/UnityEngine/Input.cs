@@ -16,21 +16,12 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
-		Backspace = 8,
-		Tab = 9,
-		Return = 13,
 		Escape = 27,
 		Space = 32,
-		A = 97,
-		D = 100,
 		E = 101,
 		K = 107,
 		Q = 113,
-		S = 115,
 		W = 119,
-		UpArrow = 273,
-		DownArrow = 274,
 		RightArrow = 275,
 		LeftArrow = 276
 	}

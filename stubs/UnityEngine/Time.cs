@@ -9,7 +9,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 
 		public static float timeScale
 		{
@@ -19,7 +18,6 @@ namespace UnityEngine
 
 		internal static void Advance(float dt)
 		{
-			unscaledDeltaTime = dt;
 			unscaledTime += dt;
 			deltaTime = dt * s_timeScale;
 			time += deltaTime;
@@ -30,7 +28,6 @@ namespace UnityEngine
 			time = 0f;
 			deltaTime = 0f;
 			unscaledTime = 0f;
-			unscaledDeltaTime = 0f;
 			s_timeScale = 1f;
 		}
 	}

@@ -28,16 +28,14 @@ namespace UnityEngine
 		public Transform parent
 		{
 			get { return _parent; }
-			set { SetParent(value); }
-		}
-
-		/// <summary>Moves this node under parent (last child), keeping its local values.</summary>
-		public void SetParent(Transform parent)
-		{
-			if ((object)_parent == (object)parent)
-				return;
-			AttachTo(parent);
-			Engine.RefreshSubtree(_gameObject);
+			// Moves this node under the parent (last child), keeping its local values.
+			set
+			{
+				if ((object)_parent == (object)value)
+					return;
+				AttachTo(value);
+				Engine.RefreshSubtree(_gameObject);
+			}
 		}
 
 		internal void AttachTo(Transform parent)
@@ -141,12 +139,6 @@ namespace UnityEngine
 		{
 			get { return _localScale; }
 			set { _localScale = value; }
-		}
-
-		public Quaternion localRotation
-		{
-			get { return _localRotation; }
-			set { _localRotation = value; }
 		}
 
 		public Vector3 position
