@@ -211,6 +211,8 @@ public class CombatTests
         Assert.True(DamageShown(host, 100));
         Assert.NotNull(FirstShown(host, "HpBars"));
         Assert.Equal(2, Hero._hp);    // 2 s of safety
+        host.Wait(1.5f);
+        Assert.False(DamageShown(host, 100));    // each shows for 1 s
         Fresh.AssertNoErrors();
     }
 

@@ -29,8 +29,9 @@ public class LobbyTests
         Assert.Contains("You got 1000 gold!", host.Show("UI/Common/DisappearCenterMsg"));
 
         Assert.False(host.Click("UI/Lobby/Title/Bn_Free_GetGold"));
-        host.Wait(1f);
+        host.Wait(2.1f);
         Assert.Equal(11000, MainFrame._userData.GetCurGold());
+        Assert.False(host.Resolve("UI/Common/DisappearCenterMsg", false).gameObject.activeSelf);    // after its 3 s
         Fresh.AssertNoErrors();
     }
 

@@ -44,6 +44,10 @@ public class PrepareTests
         string strip = host.Show(Hub + "ItemList");
         Assert.Contains("Monster_0\n    CharSprite\n  Monster_1\n    Unknown\n    BottomLabel \"STAGE 2\"", strip);
         Assert.Equal(-750f, host.Resolve(Hub + "ItemList", false).localPosition.x);
+        UISprite slime = host.Resolve(Hub + "ItemList/Monster_0/CharSprite", false).GetComponent<UISprite>();
+        string frame = slime.spriteName;
+        host.Wait(0.4f);
+        Assert.NotEqual(frame, slime.spriteName);    // idle: two frames in 0.8 s
         Fresh.AssertNoErrors();
     }
 
@@ -82,8 +86,6 @@ public class PrepareTests
         if (Fresh.Run(this)) return;
         Host host = OpenHub(5);
         host.Click(Hub + "Bn_EqItem");    // opens on the slot entry
-        // The stand-in's scene gives the Buy label's string component no id: one assert on showing it.
-        int asserts = MainFrame._assertFailedCnt;
 
         host.Click(Eq + "Bn_PayDiamond");    // 1000 gems
         host.Click(Eq + "ItemList/ItemIcon_5");
@@ -96,8 +98,7 @@ public class PrepareTests
         host.Click(Eq + "Bn_PayDiamond");    // 3000 gems
         Assert.Contains(Db.GetLanguageStr("not_enough_gems"), host.Show("UI/Common/DisappearCenterMsg"));
         Assert.Equal(2, MainFrame._userData.GetEqItemSlotCnt());
-        Assert.Equal(asserts, MainFrame._assertFailedCnt);
-        Assert.Equal(0, MainFrame._exceptionCnt);
+        Fresh.AssertNoErrors();
     }
 
     [Fact]

@@ -1,5 +1,7 @@
 // Stands in for UnityEngine.GameObject. GetComponent adds a missing concrete component (there is no
-// scene to hold it); Find makes a missing root (see Transform.cs for the scene made on demand).
+// scene to hold it) as if the scene had held it since it loaded: it is sent no Awake or OnEnable then,
+// unless its object was switched on since it was made (a pool's template), when the two are sent late.
+// Find makes a missing root (see Transform.cs for the scene made on demand).
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +16,8 @@ namespace UnityEngine
 		internal bool _isAutoTemplate;
 		// Made by Transform.Find for a node the scene would hold.
 		internal bool _madeByFind;
+		// Went from inactive to active in the hierarchy after it was made.
+		internal bool _activatedInPlay;
 
 		public GameObject() : this("New Game Object")
 		{
@@ -74,7 +78,7 @@ namespace UnityEngine
 				return found;
 			Type t = typeof(T);
 			if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface)
-				return (T)(object)AddComponent(t);
+				return (T)(object)AddComponent(t, !_activatedInPlay);
 			return default(T);
 		}
 
@@ -97,14 +101,14 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		internal Component AddComponent(Type t)
+		internal Component AddComponent(Type t, bool heldSinceSceneLoad = false)
 		{
 			Component comp = (Component)Activator.CreateInstance(t, true);
 			comp._gameObject = this;
 			_components.Add(comp);
 			MonoBehaviour mb = comp as MonoBehaviour;
 			if (mb != null)
-				Engine.RefreshBehaviour(mb);
+				Engine.RefreshBehaviour(mb, heldSinceSceneLoad);
 			return comp;
 		}
 
