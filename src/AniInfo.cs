@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -129,7 +130,7 @@ public class AniInfoMgr
                     // atlas
                     aniInfo._atlas = rs [1];
                     // dur
-                    aniInfo._totalDur = float.Parse (rs [3]);
+                    aniInfo._totalDur = float.Parse (rs [3], CultureInfo.InvariantCulture);
 
                     // sprite_frame_list
                     string[] spr_srcframes = rs [4].Split (',');
@@ -153,8 +154,8 @@ public class AniInfoMgr
                     string[] tmpScale = rs [6].Split (',');
                     if (tmpScale.Length == 2) {
                         aniInfo._scale = new float[2];
-                        aniInfo._scale [0] = float.Parse (tmpScale [0]);
-                        aniInfo._scale [1] = float.Parse (tmpScale [1]);
+                        aniInfo._scale [0] = float.Parse (tmpScale [0], CultureInfo.InvariantCulture);
+                        aniInfo._scale [1] = float.Parse (tmpScale [1], CultureInfo.InvariantCulture);
                     } else {
                         Util.Assert (tmpScale.Length == 1);
                     }
@@ -175,11 +176,11 @@ public class AniInfoMgr
                     // interpolate.
                     if (tmpColor.Length == 4) {
                         aniInfo._color = new Color[1];
-                        aniInfo._color [0] = new Color (float.Parse (tmpColor [0]), float.Parse (tmpColor [1]), float.Parse (tmpColor [2]), float.Parse (tmpColor [3]));
+                        aniInfo._color [0] = new Color (float.Parse (tmpColor [0], CultureInfo.InvariantCulture), float.Parse (tmpColor [1], CultureInfo.InvariantCulture), float.Parse (tmpColor [2], CultureInfo.InvariantCulture), float.Parse (tmpColor [3], CultureInfo.InvariantCulture));
                     } else if (tmpColor.Length == 8) {
                         aniInfo._color = new Color[2];
-                        aniInfo._color [0] = new Color (float.Parse (tmpColor [0]), float.Parse (tmpColor [1]), float.Parse (tmpColor [2]), float.Parse (tmpColor [3]));
-                        aniInfo._color [1] = new Color (float.Parse (tmpColor [4]), float.Parse (tmpColor [5]), float.Parse (tmpColor [6]), float.Parse (tmpColor [7]));
+                        aniInfo._color [0] = new Color (float.Parse (tmpColor [0], CultureInfo.InvariantCulture), float.Parse (tmpColor [1], CultureInfo.InvariantCulture), float.Parse (tmpColor [2], CultureInfo.InvariantCulture), float.Parse (tmpColor [3], CultureInfo.InvariantCulture));
+                        aniInfo._color [1] = new Color (float.Parse (tmpColor [4], CultureInfo.InvariantCulture), float.Parse (tmpColor [5], CultureInfo.InvariantCulture), float.Parse (tmpColor [6], CultureInfo.InvariantCulture), float.Parse (tmpColor [7], CultureInfo.InvariantCulture));
                     } else {
                         Util.Assert (tmpColor.Length == 1);
                     }

@@ -40,9 +40,10 @@ public class BeeNeedleAtk : ActiveSkill {
         _activeableTime = Time.time + Skill.CalcFinalCooltime(_setting.cooltime, atkSpeedMul);
 
         // The spot is picked 2 to 4 tiles to the right of the hero, within 7 tiles up or down.
-        // This loops until an empty tile is found, so it never ends if none is empty.
+        // If no empty tile turns up in 100 tries, the bee prepares where it is.
         g3.Vector2i heroPos = MainFrame._battleObjMgr._hero.GetTilePos();
-        while (true) {
+        _atkPrepareTargetLocalPos = _self._tr.localPosition;
+        for (int tryCnt = 0; tryCnt < 100; tryCnt++) {
             g3.Vector2i randomPos = heroPos;
             randomPos.x += Util.RandomIntMaxInclusive(2, 4);
             randomPos.y += Util.RandomIntMaxInclusive(-7, 7);

@@ -138,9 +138,9 @@ public class ChaseProj : Projectile {
             Vector3 projPos = _tr.localPosition;
 
             if (_targetInstanceId == 0) {
-                // The candidate list is the owner's own team list. A random pick that is dead
-                // leaves the id at 0, so a new pick is tried next frame.
-                List<Character> targetCandidateList = (_owner.GetTeam() == Team.Monster) ? MainFrame._battleObjMgr._monsterTeamEntityList : MainFrame._battleObjMgr._heroTeamEntityList;
+                // The candidate list is the enemy team's list. A random pick that is dead leaves
+                // the id at 0, so a new pick is tried next frame.
+                List<Character> targetCandidateList = (enemyTeam == Team.Monster) ? MainFrame._battleObjMgr._monsterTeamEntityList : MainFrame._battleObjMgr._heroTeamEntityList;
                 if (targetCandidateList.Count > 0) {
                     Character chosenTarget = targetCandidateList[Util.RandomIntMaxInclusive(0, targetCandidateList.Count - 1)];
                     if (chosenTarget.IsAlive()) {

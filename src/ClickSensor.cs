@@ -60,6 +60,7 @@ public class ClickSensor
                     }
                 }
                 else {
+                    Reset();
                 }
             }
             else {

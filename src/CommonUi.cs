@@ -88,15 +88,19 @@ public class CommonUi
 	}
 	/// <summary>
 	/// Only increases animate, counting up over 0.7 s of unscaled time so it keeps running while
-	/// the game is paused. Decreases are written straight away. Either way any running count-up is
-	/// dropped first.
+	/// the game is paused. Decreases are written straight away. Either way a running count-up of
+	/// an amount that changed is dropped first; one whose amount did not change runs on.
 	/// </summary>
 	public void RefreshMoney(bool isInitial = false)
 	{
-		_goldTransition = null;
-		_gemTransition = null;
 		int goldCur = MainFrame._userData.GetCurGold();
 		int gemCur = MainFrame._userData.GetCurGem();
+		if (goldCur != _oldGold) {
+			_goldTransition = null;
+		}
+		if (gemCur != _oldGem) {
+			_gemTransition = null;
+		}
 		if (isInitial) {
 			_commonUiTr.Find("Gold/Label").GetComponent<UILabel>().text = goldCur.ToString();
 			_commonUiTr.Find("Dia/Label").GetComponent<UILabel>().text = gemCur.ToString();

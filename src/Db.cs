@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -176,7 +177,7 @@ public class Db
 		{
 			return defaultReturn;
 		}
-		return double.Parse(str);
+		return double.Parse(str, CultureInfo.InvariantCulture);
 	}
 
 	public static float GetFloat(Table.Name tableName, string id, string colName, float defaultReturn = 0f)
@@ -186,8 +187,8 @@ public class Db
 		{
 			return defaultReturn;
 		}
-		// float.Parse and double.Parse use the current culture's decimal separator.
-		return float.Parse(str);
+		// Table cells use a period for decimals whatever the device's culture.
+		return float.Parse(str, CultureInfo.InvariantCulture);
 	}
 
 	public static bool GetBool(Table.Name tableName, string id, string colName, bool defaultReturn = false)

@@ -154,6 +154,7 @@ public class GPGSMgr : MonoBehaviour
 		if (IsLogedin())
 		{
 			_isProcessing = true;
+			_loadedData = string.Empty;
 			MainFrame._commonUi.SetActiveWaiting(true, "CloudLoad");
 			// The coroutine polls _isProcessing, which the load callbacks clear on success or on
 			// error.

@@ -82,7 +82,7 @@ public class GravityProj : Projectile {
         // the first intersecting alive character is damaged.
         if (_velocity.y < 0f) {
             // Check collision with the enemy
-            List<Character> characterList = (_skillObj._self.GetTeam() == Team.Monster) ? MainFrame._battleObjMgr._monsterTeamEntityList : MainFrame._battleObjMgr._heroTeamEntityList;
+            List<Character> characterList = (_skillObj._self.GetTeam() == Team.Monster) ? MainFrame._battleObjMgr._heroTeamEntityList : MainFrame._battleObjMgr._monsterTeamEntityList;
             for (int i = 0;i < characterList.Count;i++) {
                 DamageableEntity character = characterList[i];
                 if (character.IsAlive() == false) {

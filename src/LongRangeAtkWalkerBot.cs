@@ -38,7 +38,7 @@ public class LongRangeAtkWalkerBot : Bot {
         float horDist = Mathf.Abs(selfLocalPos.x - enemyLocalPos.x);
 
         // 공격
-        const float atkHorRange = 0f;
+        float atkHorRange = Config._heroAtkRange;
         float orientVec = selfLocalPos.x < enemyLocalPos.x ? 1f : -1f;
         if (this._targetEnemy.IsAlive() &&
             this._self._curSkill == null &&

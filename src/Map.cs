@@ -172,9 +172,8 @@ public class Map
                 
                 if (tile._type == Tile.Type.Empty)
                 {
-                    // Reads the tile below without checking y > 0, so row 0 must never be Empty;
-                    // the 10 repeated bottom rows are relied on for this.
-                    var tileUnderTile = _tileMap[x, y - 1];
+                    // Row 0 has no tile below it, so an empty cell there is never placeable.
+                    var tileUnderTile = (y > 0) ? _tileMap[x, y - 1] : tile;
                     if (tileUnderTile._type == Tile.Type.Solid || tileUnderTile._type == Tile.Type.Bridge)
                     {
                         _placeablePosList.Add(new Vector2i(x, y));

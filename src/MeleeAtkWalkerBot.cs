@@ -42,7 +42,7 @@ public class MeleeAtkWalkerBot : Bot {
                 Util.GetTileIdx(enemyLocalPos.y) == Util.GetTileIdx(selfLocalPos.y)
                 ) {
                 float horDist = Mathf.Abs(selfLocalPos.x - enemyLocalPos.x);
-                const float atkHorRange = 0f;
+                const float atkHorRange = Config._tileWidth;
                 if (horDist < atkHorRange) {
                     // DirX 일치 시키기
                     float newOrientVecX = selfLocalPos.x < enemyLocalPos.x ? 1f : -1f;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class Skill
@@ -29,11 +30,11 @@ public class Skill
 	public static string GetSkillData(int skillId, int skillLv = Balancing._initialSkillLv)
 	{
 		string skillData = Db.GetStr(Table.Name.skill, skillId.ToString(), "data");
-		skillData = skillData.Replace("HERO_ATK_RANGE", string.Format("{0:0.0}", Config._heroAtkRange));
+		skillData = skillData.Replace("HERO_ATK_RANGE", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", Config._heroAtkRange));
 		// Values are formatted with one decimal place, so 0.5 becomes "0.5" and 1 becomes "1.0".
-		skillData = skillData.Replace("HERO2_BASIC_ATK_COOLTIME", string.Format("{0:0.0}", 0.5f));
-		skillData = skillData.Replace("DRONE1_COOLTIME", string.Format("{0:0.0}", 1f));
-		skillData = skillData.Replace("DRONE2_COOLTIME", string.Format("{0:0.0}", 2f));
+		skillData = skillData.Replace("HERO2_BASIC_ATK_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", 0.5f));
+		skillData = skillData.Replace("DRONE1_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", 1f));
+		skillData = skillData.Replace("DRONE2_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", 2f));
 
 		// attr
 		int skillKey = (skillId * 100) + skillLv;

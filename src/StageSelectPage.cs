@@ -317,9 +317,9 @@ public class StageSelectPage
                         if (i != _curItemIdx && Mathf.Abs(posX - _itemListTr.localPosition.x) < Mathf.Abs(centerPosX - _itemListTr.localPosition.x))
                         {
                             // No slide while dragging; release (Ended) re-centres on whatever
-                            // became current.
+                            // became current. The search goes on for a nearer one.
                             SetCurItem(i, false);
-                            break;
+                            centerPosX = posX;
                         }
                     }
                 }

@@ -87,7 +87,7 @@ public class XAlignProjDroneBot : Bot {
         Vector3 heroPos = this._self._parentCharacter._tr.localPosition;
 
         // 인식 범위 밖.. 타겟 초기화
-        float searchHorRange = 0f;
+        float searchHorRange = 300f;
         // 250 => 300으로 상향(1280 x 720 화면 기준)
         Bounds searchArea = new Bounds();
         searchArea.SetMinMax(

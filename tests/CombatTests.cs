@@ -118,6 +118,16 @@ public class CombatTests
     }
 
     [Fact]
+    public void MissileDroneShotsHomeOnMonsters()
+    {
+        if (Fresh.Run(this)) return;
+        Host host = StartBattle(15, EqItemId.Drone2);
+        WaitUntil(host, () => DamageShown(host, 40), 10f);
+        Assert.True(DamageShown(host, 40));    // a missile's 40, beside the hero's shots of 100
+        Fresh.AssertNoErrors();
+    }
+
+    [Fact]
     public void APhaseStartingWhileTheHeroDashesOverAGapStillGetsItsBoss()
     {
         if (Fresh.Run(this)) return;

@@ -22,6 +22,7 @@ public class LobbyTests
 
         Assert.True(host.Click("UI/Lobby/Title/Bn_Free_GetGold"));
         Assert.Contains("Time \"2:00:00\"", host.Show("UI/Lobby/Title/Bn_Free_GetGold"));
+        MainFrame._commonUi.RefreshMoney();    // another refresh while it counts up, as a pickup makes
         host.Wait(1f);
         Assert.Equal(11000, MainFrame._userData.GetCurGold());
         Assert.Contains("\"gold\":11000", PlayerPrefs.GetString("GameData", ""));

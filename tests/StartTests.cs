@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,27 @@ public class StartTests
         Assert.Contains("Version \"v0.902(23)\"", host.Show("UI/Lobby/Title"));
         Assert.Empty(MainFrame._battleObjMgr._monsterTeamEntityList);
         Fresh.AssertNoErrors();
+    }
+
+    [Fact]
+    public void StartsAndReadsItsTablesOnAPhoneWithCommaDecimals()
+    {
+        if (Fresh.Run(this)) return;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Host host = Fresh.StartGame();
+
+            Assert.True(host.Click("UI/Lobby/Title/Bn_PrepareBattle"));    // the hero's skills read their numbers
+            Assert.Equal(1.5f, Db.GetFloat(Table.Name.character, "Orc", "hp_rate"));
+            Assert.Equal(0.8f, MainFrame._aniInfoMgr.GetAniInfo("Slime", "Idle")._totalDur);
+            Fresh.AssertNoErrors();
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
