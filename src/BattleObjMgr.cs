@@ -113,7 +113,7 @@ public class BattleObjMgr
 			this._sealStone = null;
 		}
 
-		Util.Assert( this._map == null, "Assert failed." );
+		Util.Assert( this._map == null );
 		this._map = new Map();
 		this._map.Init( mapId );
 
@@ -121,7 +121,7 @@ public class BattleObjMgr
 		// tiles to hide.
 		this._battleCameraTr.localPosition = Config._invalidTileLocalPos;
 
-		Util.Assert( this._sealStone == null, "Assert failed." );
+		Util.Assert( this._sealStone == null );
 		if( this._map._sealStonePlaceTile != null )
 		{
 			Vector3 pos = this._map._sealStonePlaceTile.GetLocalPos( true );
@@ -131,7 +131,7 @@ public class BattleObjMgr
 
 		if( createHero )
 		{
-			Util.Assert( this._hero == null, "Assert failed." );
+			Util.Assert( this._hero == null );
 
 			List< EqItemId > eqItemIdList = new List< EqItemId >();
 			// Each equipped slot adds its item once per owned count, e.g. a count of 3 puts the
@@ -195,7 +195,7 @@ public class BattleObjMgr
 			}
 		}
 
-		Util.Assert( this._heroTeamEntityList.Count <= 1, "Assert failed." );
+		Util.Assert( this._heroTeamEntityList.Count <= 1 );
 		for( int heroIdx = this._heroTeamEntityList.Count - 1; heroIdx >= 0; heroIdx-- )
 		{
 			Character heroEntity = this._heroTeamEntityList[ heroIdx ];
@@ -286,7 +286,7 @@ public class BattleObjMgr
 		{
 			Character droneEntity = this._droneList[ droneIdx ];
 			droneEntity.Update();
-			Util.Assert( droneEntity.IsAlive() == true, "Assert failed." );
+			Util.Assert( droneEntity.IsAlive() == true );
 		}
 
 		for( int i = 0; i < this._projectileList.Count; i++ )
@@ -344,7 +344,7 @@ public class BattleObjMgr
 	/// </summary>
 	public void SetMonsterTouchTiles( Character monster )
 	{
-		Util.Assert( monster.IsMonster() && monster.IsAlive(), "Assert failed." );
+		Util.Assert( monster.IsMonster() && monster.IsAlive() );
 
 		Bounds bounds = monster.GetBounds();
 		Vector2i min = Util.LocalPos2TilePos( bounds.min );
@@ -375,7 +375,7 @@ public class BattleObjMgr
 			return null;
 		}
 
-		Util.Assert( targetCharTeam == Team.Monster, "Assert failed." );
+		Util.Assert( targetCharTeam == Team.Monster );
 		return this.GetFirstIntersectsAliveMonster( boxCol );
 	}
 
@@ -444,7 +444,7 @@ public class BattleObjMgr
 			return charList;
 		}
 
-		Util.Assert( targetCharTeam == Team.Monster, "Assert failed." );
+		Util.Assert( targetCharTeam == Team.Monster );
 		return this.GetAllIntersectsAliveMonsters( boxCol );
 	}
 
@@ -638,7 +638,7 @@ public class BattleObjMgr
 			return true;
 		}
 
-		Util.Assert( team == Team.Hero, "Assert failed." );
+		Util.Assert( team == Team.Hero );
 		if( this._hero != null && this._hero.IsAlive() )
 		{
 			return false;
@@ -695,7 +695,7 @@ public class BattleObjMgr
 		}
 		else
 		{
-			Util.Assert( false, "Assert failed." );
+			Util.Assert( false );
 			return null;
 		}
 		

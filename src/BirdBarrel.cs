@@ -15,7 +15,7 @@ public class BirdBarrel : CharSpcObj {
         var tilePos = Util.LocalPos2TilePos(beginLocalPos);
         // Asserts a land tile exists below; the barrel would otherwise have no place to land.
         Tile tile = MainFrame._battleObjMgr._map.FindFirstMeetTile(CompBit.Land, tilePos.x, tilePos.y, Dir.Down);
-        Util.Assert(tile != null, "Assert failed.");
+        Util.Assert(tile != null);
         _targetLocalPos = beginLocalPos;
         _targetLocalPos.y = tile.GetBound(Dir.Up);
     }

@@ -27,7 +27,7 @@ public class Buff {
     public void AddBuff(UpgItemId upgType, int lv) {
         // Each upgrade type may appear once per buff; levels for the same type are summed across
         // buffs in BuffMgr instead.
-        Util.Assert(!_buffLvDict.ContainsKey(upgType), "Assert failed.");
+        Util.Assert(!_buffLvDict.ContainsKey(upgType));
         _buffLvDict.Add(upgType, lv);
     }
     public void Uninit() {

@@ -37,7 +37,7 @@ public class CharAniMgr {
     public SpriteAni GetAni(string aniName) {
         if (_aniDict.ContainsKey(aniName) == false) {
             // A missing name asserts and returns null, so callers must handle null.
-            Util.Assert(false, "Assert failed.");
+            Util.Assert(false);
             return null;
         }
         return _aniDict[aniName];
@@ -52,7 +52,7 @@ public class CharAniMgr {
             // Replaying the same looping animation is a no-op so it does not restart from frame 0;
             // a non-looping one restarts.
             if (_curAni._aniInfo._aniName == newAniName.ToString()) {
-                Util.Assert(_curAni._loop == loop, "Assert failed.");
+                Util.Assert(_curAni._loop == loop);
                 if (_curAni._loop == true && loop == true) {
                     return;
                 }

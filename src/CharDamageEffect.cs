@@ -33,7 +33,7 @@ public class CharDamageEffect {
             float scaleX = scale.x > 0f ? 1f : -1f;
             _character.GetTransform().localScale = new Vector3(sizeFactor * scaleX, sizeFactor, 1f);
             if (_character.IsMonster()) {
-                Util.Assert(_character.IsImmune() == false, "Assert failed.");
+                Util.Assert(_character.IsImmune() == false);
                 // 170/255 is about 0.667 gray, darkening a monster while it flashes.
                 const float kA = (float)170 / 255;   
                 _character.GetUISprite().color = new Color(kA, kA, kA, 1f);
@@ -53,7 +53,7 @@ public class CharDamageEffect {
             _character.GetTransform().localScale = new Vector3(scaleX, 1f, 1f);
 
             if (_character.IsMonster()) {
-                Util.Assert(_character.IsImmune() == false, "Assert failed.");
+                Util.Assert(_character.IsImmune() == false);
                 _character.GetUISprite().color = Color.white;
             }
             _releaseTime = 0f;

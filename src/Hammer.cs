@@ -14,7 +14,7 @@ public class Hammer : CharSpcObj {
         _hammerTr = BtResMgr._hammerResources.RequireRes();
         float desiredWidth = 225f;
         int upgInc = _owner._overallValue.GetValue(UpgItemId.Hammer);
-        Util.Assert(upgInc >= 0, "Assert failed.");
+        Util.Assert(upgInc >= 0);
         if (upgInc > 0) {
             // An upgrade value of 50 gives 225 * 150 / 100 = 337.5 units of width.
             desiredWidth *= (upgInc + (float)100) / 100;
@@ -28,7 +28,7 @@ public class Hammer : CharSpcObj {
 
         var tilePos = Util.LocalPos2TilePos(initialLocalPos);
         Tile tile = MainFrame._battleObjMgr._map.FindFirstMeetTile(CompBit.MovingF, tilePos.x, tilePos.y, Dir.Down);
-        Util.Assert(tile != null, "Assert failed.");
+        Util.Assert(tile != null);
         _finalLocalPos = initialLocalPos;
         _finalLocalPos.y = tile.GetBound(Dir.Up);
 
@@ -70,7 +70,7 @@ public class Hammer : CharSpcObj {
             }
 
             // Targets only monsters, so the owner must be on the hero team.
-            Util.Assert(_owner.GetTeam() == Team.Hero, "Assert failed.");
+            Util.Assert(_owner.GetTeam() == Team.Hero);
             BoxCollider2D boxCol = _hammerTr.Find("BoxCol").GetComponent<BoxCollider2D>();
             List<Character> chars = MainFrame._battleObjMgr.GetAllIntersectsAliveCharacters(boxCol, Team.Monster);
             for (int i = 0; i < chars.Count; i++) {

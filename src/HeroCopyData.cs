@@ -35,7 +35,7 @@ public class HeroCopyData
 				targetHero._eqItemMgr.Add( e.Key );
 			}
 
-			Util.Assert( targetHero._eqItemMgr.GetEqItemCnt( e.Key ) == e.Value, "Assert failed." );
+			Util.Assert( targetHero._eqItemMgr.GetEqItemCnt( e.Key ) == e.Value );
 		}
 
 		// Levels are cleared first so AddUpgradeLv rebuilds them from zero to exactly the snapshot
@@ -46,6 +46,6 @@ public class HeroCopyData
 			targetHero._upgradeMgr.AddUpgradeLv( e.Key, e.Value );
 		}
 
-		Util.Assert( targetHero._lv == 1, "Assert failed." );
+		Util.Assert( targetHero._lv == 1 );
 	}
 }

@@ -236,7 +236,7 @@ public class MainFrame : MonoBehaviour
                         break;
 
                     default:
-                        Util.Assert(false, "Assert failed.");
+                        Util.Assert(false);
                         break;
                 }
 
@@ -257,7 +257,7 @@ public class MainFrame : MonoBehaviour
                     break;
 
                 default:
-                    Util.Assert(false, "Assert failed.");
+                    Util.Assert(false);
                     break;
             }
             
@@ -318,7 +318,7 @@ public class MainFrame : MonoBehaviour
                     break;
 
                 default:
-                    Util.Assert(false, "Assert failed.");
+                    Util.Assert(false);
                     break;
             }
         }
@@ -344,7 +344,7 @@ public class MainFrame : MonoBehaviour
                     break;
 
                 default:
-                    Util.Assert(false, "Assert failed.");
+                    Util.Assert(false);
                     break;
             }
         }

@@ -52,7 +52,7 @@ public class Map
 
         List<List<string>> revertTileDescList = new List<List<string>>();        
         TextAsset textAsset = Resources.Load(string.Format("Map/{0}", mapId)) as TextAsset;
-        Util.Assert(textAsset != null, "Assert failed.");
+        Util.Assert(textAsset != null);
         string[] lines = textAsset.text.Split('\n');        
         List<string> fixedLines = new List<string>();
 
@@ -66,7 +66,7 @@ public class Map
             {
                 if (tiles.Length != lines[0].Split('\t').Length)
                 {
-                    Util.Assert(tiles.Length <= 1, "Assert failed.");
+                    Util.Assert(tiles.Length <= 1);
                     break;
                 }
             }
@@ -94,7 +94,7 @@ public class Map
 
         while (lineIdx >= 0)
         {
-            Util.Assert(revertTileDescListIdx < tileMapSize.y, "Assert failed.");
+            Util.Assert(revertTileDescListIdx < tileMapSize.y);
             revertTileDescList.Add(new List<string>());
 
             string line = fixedLines[lineIdx];
@@ -106,7 +106,7 @@ public class Map
             }
 
             string[] tiles = line.Split('\t');
-            Util.Assert(tiles.Length == tileMapSize.x, "Assert failed.");
+            Util.Assert(tiles.Length == tileMapSize.x);
 
             for (int tileIdx = 0; tileIdx < tileMapSize.x; tileIdx++)
             {
@@ -120,7 +120,7 @@ public class Map
 
         _mapSize = new Vector2i(revertTileDescList[0].Count, revertTileDescList.Count);
 
-        Util.Assert(_tileMap == null, "Assert failed.");
+        Util.Assert(_tileMap == null);
         _tileMap = new Tile[_mapSize.x, _mapSize.y];
         for (int y = 0; y < _mapSize.y; y++)
         {
@@ -131,7 +131,7 @@ public class Map
             }
         }
 
-        Util.Assert(_tileGroupList.Count == 0, "Assert failed.");
+        Util.Assert(_tileGroupList.Count == 0);
         _tileGroupList.Clear();
         // Flood-fills each run of four-way-connected tiles with identical non-empty descriptions
         // into one group, and records the group's bounding box for sprite edge selection.
@@ -159,9 +159,9 @@ public class Map
             }
         }
         
-        Util.Assert(_placeablePosList.Count == 0, "Assert failed.");
+        Util.Assert(_placeablePosList.Count == 0);
         _placeablePosList.Clear();
-        Util.Assert(_heroSpawnTileList.Count == 0, "Assert failed.");
+        Util.Assert(_heroSpawnTileList.Count == 0);
         _heroSpawnTileList.Clear();
         for (int x = 0; x < _mapSize.x; x++)
         {
@@ -213,7 +213,7 @@ public class Map
             _battleCameraLocalPosMax.x -= battleScreenHalfWidth / 2;    // 화면 반폭은 뺄 수 없으므로...
         }
         
-        Util.Assert(_battleCameraLocalPosMax.x > _battleCameraLocalPosMin.x && _battleCameraLocalPosMax.y > _battleCameraLocalPosMin.y, "Assert failed.");
+        Util.Assert(_battleCameraLocalPosMax.x > _battleCameraLocalPosMin.x && _battleCameraLocalPosMax.y > _battleCameraLocalPosMin.y);
     }
 
     public void Uninit()
@@ -245,7 +245,7 @@ public class Map
             Tile curSetTile = curSetTiles[i];
             Vector2i curSetTilePos = new Vector2i(curSetTile._x, curSetTile._y);
 
-            Util.Assert(curSetTile._tileDesc.Length > 0 && curSetTile._tileDesc == tileGroup._groupTileDesc, "Assert failed.");
+            Util.Assert(curSetTile._tileDesc.Length > 0 && curSetTile._tileDesc == tileGroup._groupTileDesc);
             curSetTile._tileGroupIdx = tileGroup._idx;
 
             tileGroup._min = new Vector2i(Mathf.Min(curSetTilePos.x, tileGroup._min.x), Mathf.Min(curSetTilePos.y, tileGroup._min.y));
@@ -285,14 +285,14 @@ public class Map
         {
             return _tileMap[_mapSize.x - 1, 0].GetBound(Dir.Right);
         }
-        else Util.Assert(false, "Assert failed.");
+        else Util.Assert(false);
 
         return 0;
     }
 
     public Vector3 RandHeroSpawnPos()
     {
-        Util.Assert(_heroSpawnTileList.Count > 0, "Assert failed.");
+        Util.Assert(_heroSpawnTileList.Count > 0);
         int randSpawnTile_Idx = Util.RandomIntMaxInclusive(0, _heroSpawnTileList.Count - 1);
         Tile spawnTile = _heroSpawnTileList[randSpawnTile_Idx];
 
@@ -331,8 +331,8 @@ public class Map
             }
         }
 
-        Util.Assert(spawnTilePos_min.x != int.MaxValue, "Assert failed.");
-        Util.Assert(spawnTilePos_max.x != int.MinValue, "Assert failed.");
+        Util.Assert(spawnTilePos_min.x != int.MaxValue);
+        Util.Assert(spawnTilePos_max.x != int.MinValue);
 
         Vector2i spawnTile = new Vector2i();
         switch (dir)
@@ -346,7 +346,7 @@ public class Map
                 break;
 
             default:
-                Util.Assert(false, "Assert failed.");
+                Util.Assert(false);
                 break;
         }
 
@@ -418,7 +418,7 @@ public class Map
                 break;
                 
             default:
-                Util.Assert(false, "Assert failed.");
+                Util.Assert(false);
                 break;
         }
 
@@ -436,7 +436,7 @@ public class Map
             0 <= yIdx && yIdx < _mapSize.y)
         {
             Tile tile = _tileMap[xIdx, yIdx];
-            Util.Assert(tile != null, "Assert failed.");
+            Util.Assert(tile != null);
             return tile;
         }
 
@@ -511,7 +511,7 @@ public class Map
                 }
             }
         }
-        else Util.Assert(false, "Assert failed.");
+        else Util.Assert(false);
 
         return null;
     }

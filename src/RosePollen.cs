@@ -51,7 +51,7 @@ public class RosePollen : CharSpcObj {
         }
 
         if (_state == State.LatentPeriod) {
-            Util.Assert(_latentPeriodPosTrans != null, "Assert failed.");
+            Util.Assert(_latentPeriodPosTrans != null);
             _tr.localPosition = _latentPeriodPosTrans.CalcValue(Time.time);
             if (_latentPeriodPosTrans.IsEnd(Time.time)) {
                 // Cleared so the transition is not evaluated after it ends.
@@ -79,7 +79,7 @@ public class RosePollen : CharSpcObj {
                 _spriteAni.Init(_tr.GetComponent<UISprite>(), aniInfo);
                 _spriteAni.Activate(0, true, 1);
                 // The transition must be built before SetState is first called.
-                Util.Assert(_latentPeriodPosTrans != null, "Assert failed.");
+                Util.Assert(_latentPeriodPosTrans != null);
             }
             break;
             case State.ActivePeriod: {

@@ -87,7 +87,7 @@ public class SwordHail : CharSpcObj {
             }
             break;
             case State.Drop: {
-                Util.Assert(oldState == State.Caution, "Assert failed.");
+                Util.Assert(oldState == State.Caution);
 
                 // The caution mark is removed as soon as the sword appears.
                 ClearLocCautionRes();

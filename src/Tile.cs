@@ -113,7 +113,7 @@ public class Tile
 
     public void AddTouchMonster(Character monster)
     {
-        Util.Assert(monster.IsMonster(), "Assert failed.");
+        Util.Assert(monster.IsMonster());
 
         // The touch list is valid for one map frame only; the first access in a new frame clears
         // the previous frame's entries.
@@ -146,8 +146,8 @@ public class Tile
     {
         if (visible)
         {
-            Util.Assert(_tr == null, "Assert failed.");
-            Util.Assert(_spriteAni == null, "Assert failed.");
+            Util.Assert(_tr == null);
+            Util.Assert(_spriteAni == null);
 
             // Only Solid, Bridge and Jump tiles draw a sprite. The pool key's second argument
             // separates jump sprites (0) from ground tiles (1).
@@ -190,7 +190,7 @@ public class Tile
                         break;
 
                     default:
-                        Util.Assert(false, "Assert failed.");
+                        Util.Assert(false);
                         break;
                 }
             }
@@ -236,7 +236,7 @@ public class Tile
                 break;
 
             default:
-                Util.Assert(false, "Assert failed.");
+                Util.Assert(false);
                 break;
         }
 
