@@ -40,7 +40,7 @@ public class BirdBarrelAtk : ActiveSkill {
     }
     public override void HandleSpriteAniEvent(SpriteAni.SpriteAniEvent spriteAniEvent, SpriteAni spriteAni) {
         // Only events from this skill's own animation are expected here.
-        Util.Assert(spriteAni._aniInfo._aniName == _setting.aniName.ToString());
+        Util.Assert(spriteAni._aniInfo._aniName == _setting.aniName);
 
         if (spriteAniEvent == SpriteAni.SpriteAniEvent.Update) {
 			if (spriteAni._curSpriteIdx == _setting.fireSpriteIdx)

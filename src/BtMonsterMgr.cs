@@ -53,7 +53,7 @@ public class BtMonsterMgr {
 			}
 		}
 		for (int i = 0; i < MainFrame._battleObjMgr._monsterTeamEntityList.Count; i++) {
-			Character monst = (Character)MainFrame._battleObjMgr._monsterTeamEntityList[i];
+			Character monst = MainFrame._battleObjMgr._monsterTeamEntityList[i];
 			if (monst.IsBossMonster() && monst.IsAlive()) {
 				return false;
 			}
@@ -155,7 +155,7 @@ public class BtMonsterMgr {
 		if (midMonsterSpawnCnt > 0) {
 			int alivePhaseMonsterCnt = 0;
 			for (int i = 0; i < MainFrame._battleObjMgr._monsterTeamEntityList.Count; i++) {
-				Character monst = (Character)MainFrame._battleObjMgr._monsterTeamEntityList[i];
+				Character monst = MainFrame._battleObjMgr._monsterTeamEntityList[i];
 				if (monst.IsAlive() && monst._monsterGrade == Character.MonsterGrade.Mid && monst._monsterSpawnPhaseNo == paramPhaseNo) {
 					alivePhaseMonsterCnt++;
 				}

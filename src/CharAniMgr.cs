@@ -51,7 +51,7 @@ public class CharAniMgr {
         if (_curAni != null) {
             // Replaying the same looping animation is a no-op so it does not restart from frame 0;
             // a non-looping one restarts.
-            if (_curAni._aniInfo._aniName == newAniName.ToString()) {
+            if (_curAni._aniInfo._aniName == newAniName) {
                 Util.Assert(_curAni._loop == loop);
                 if (_curAni._loop == true && loop == true) {
                     return;

@@ -35,7 +35,7 @@ public class CharDamageEffect {
             if (_character.IsMonster()) {
                 Util.Assert(_character.IsImmune() == false);
                 // 170/255 is about 0.667 gray, darkening a monster while it flashes.
-                const float kA = (float)170 / 255;   
+                const float kA = 170f / 255;   
                 _character.GetUISprite().color = new Color(kA, kA, kA, 1f);
             }
         }

@@ -210,7 +210,7 @@ public abstract class Character : DamageableEntity
             Util.Assert(atkPowerIncPctg >= 0);
             if (atkPowerIncPctg > 0)
             {
-                float rate = (float)(atkPowerIncPctg + 100) / (float)100;
+                float rate = (atkPowerIncPctg + 100) / 100f;
                 dronAtk = (int)(dronAtk * rate);
             }
 
@@ -229,7 +229,7 @@ public abstract class Character : DamageableEntity
             Util.Assert(atkPowerIncPctg >= 0);
             if (atkPowerIncPctg > 0)
             {
-                float rate = (float)(atkPowerIncPctg + 100) / (float)100;
+                float rate = (atkPowerIncPctg + 100) / 100f;
                 dronAtk = (int)(dronAtk * rate);
             }
 

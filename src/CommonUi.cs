@@ -270,7 +270,7 @@ public class CommonUi
 		{
 			// Make
 			for (int iIdx = hpTr.childCount; iIdx < hero._maxHp; iIdx++) {
-				GameObject go = GameObject.Instantiate(hpTr.GetChild(0).gameObject, hpTr) as GameObject;
+				GameObject go = GameObject.Instantiate(hpTr.GetChild(0).gameObject, hpTr);
 				go.name = iIdx.ToString();
 			}
 			// Disable

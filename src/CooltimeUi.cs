@@ -22,7 +22,7 @@ public class CooltimeUi
 			s_cooltimeUiSample.gameObject.SetActive(false);
 		}
 		_skill = skill;
-		GameObject go = GameObject.Instantiate(s_cooltimeUiSample.gameObject, s_cooltimeUiSample.parent) as GameObject;
+		GameObject go = GameObject.Instantiate(s_cooltimeUiSample.gameObject, s_cooltimeUiSample.parent);
 		_cooltimeUiTr = go.transform;
 		_cooltimeUiTr.position = skillButtonTr.position;
 		_prevRemainedCooltime = 0.0f;

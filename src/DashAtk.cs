@@ -75,7 +75,7 @@ public class DashAtk : ActiveSkill
                     int criMul = _self.GetCriMul();
                     int dmgValue = _self.GetAtkValue(1f, criMul);
                     // A critical multiplier above 1 is reported to the target as a critical hit.
-                    character.SetDamage(_self, dmgValue, criMul > 1F);
+                    character.SetDamage(_self, dmgValue, criMul > 1);
 
                     // Knockback and stiffness are applied only when both their level and amount
                     // are positive, so zeros in the settings turn them off.

@@ -28,7 +28,7 @@ public class EqItemIcon : MonoBehaviour {
 			Transform go = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/EqItemIcon");
 			_prefabGo = go.gameObject;
 		}
-		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent) as GameObject;
+		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent);
 		Transform createTr = createGameObject.transform;
 		EqItemIcon eqItemIcon = createGameObject.GetComponent<EqItemIcon>();
 		createGameObject.name = goName;

@@ -121,7 +121,7 @@ public class EqItemPage {
 					break;
 				}
 
-				var obj = GameObject.Instantiate(prefab, _itemIconListTr) as GameObject;
+				var obj = GameObject.Instantiate(prefab, _itemIconListTr);
 				obj.SetActive(true);
 				itemIconTr = obj.transform;
 

@@ -17,7 +17,7 @@ public class Hammer : CharSpcObj {
         Util.Assert(upgInc >= 0);
         if (upgInc > 0) {
             // An upgrade value of 50 gives 225 * 150 / 100 = 337.5 units of width.
-            desiredWidth *= (upgInc + (float)100) / 100;
+            desiredWidth *= (upgInc + 100f) / 100;
         }
         float curWidth = _hammerTr.Find("BoxCol").GetComponent<BoxCollider2D>().size.x;
         // Scale factor makes the collider width match desiredWidth whatever the prefab's size.

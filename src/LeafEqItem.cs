@@ -33,7 +33,7 @@ public class LeafEqItem : EqItem {
 
     _cnt = 1;
     _remainedCnt = 1;
-    _availableCntShowTr.transform.Find("Cnt").GetComponent<UILabel>().text = _remainedCnt.ToString();
+    _availableCntShowTr.Find("Cnt").GetComponent<UILabel>().text = _remainedCnt.ToString();
   }
 
   public override void Uninit() {
@@ -52,7 +52,7 @@ public class LeafEqItem : EqItem {
       _remainedChargeTime = Math.Max(_remainedChargeTime - Time.deltaTime, 0.0f);
       if (_remainedChargeTime == 0.0f) {
         _remainedCnt = Math.Min(_remainedCnt + 1, _cnt);
-        _availableCntShowTr.transform.Find("Cnt").GetComponent<UILabel>().text = _remainedCnt.ToString();
+        _availableCntShowTr.Find("Cnt").GetComponent<UILabel>().text = _remainedCnt.ToString();
       }
     }
   }

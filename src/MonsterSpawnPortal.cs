@@ -37,7 +37,7 @@ public class MonsterSpawnPortal
 		{
 			var sampleCharName = Db.GetStr(Table.Name.character, _charId, "sample_name");
 			var srcTr = MainFrame._charModelPool._samplesTr.Find(sampleCharName);
-			var sampleCharWidth = (int)srcTr.GetComponent<UISprite>().width;
+			var sampleCharWidth = srcTr.GetComponent<UISprite>().width;
 			var charSpriteWidth = CharacterUtil.GetCharacterSpriteWidth(_charId, _lv);
 
 			var t = 0f;

@@ -39,7 +39,7 @@ public class ProjObjPool
 		{
 			// Instances get sequential numeric names so pooled clones can be told apart in the
 			// hierarchy.
-			retTr = (Object.Instantiate(sampleTr.gameObject, _rootTr) as GameObject).transform;
+			retTr = Object.Instantiate(sampleTr.gameObject, _rootTr).transform;
 			retTr.gameObject.name = (++_instanceCnt).ToString();
 		}
 

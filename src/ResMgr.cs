@@ -79,7 +79,7 @@ public class ResMgr
 		if(retTr == null)
 		{
 			// When none is free, child 0 is cloned, so the group grows and never shrinks.
-			GameObject newObj = Object.Instantiate(parentTr.GetChild(0).gameObject, parentTr) as GameObject;
+			GameObject newObj = Object.Instantiate(parentTr.GetChild(0).gameObject, parentTr);
 			retTr = newObj.transform;
 			retTr.localScale = Vector3.one;
 		}

@@ -14,7 +14,7 @@ public class SkillIcon : MonoBehaviour {
 			Transform go = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/SkillIcon");
 			_prefabGo = go.gameObject;
 		}
-		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent) as GameObject;
+		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent);
 		Transform createTr = createGameObject.transform;
 		SkillIcon skillIcon = createGameObject.GetComponent<SkillIcon>();
 		createGameObject.name = goName;

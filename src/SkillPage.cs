@@ -56,7 +56,7 @@ public class SkillPage
             {
                 var originTr = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/SkillIcon");
                 var originGo = originTr.gameObject;
-                var itemIconGo = (GameObject)GameObject.Instantiate(originGo, _itemIconListTr);
+                var itemIconGo = GameObject.Instantiate(originGo, _itemIconListTr);
                 itemIconGo.SetActive(true);
                 itemIconTr = itemIconGo.transform;
                 itemIconTr.GetComponent<UIButton>().tweenTarget = null;

@@ -52,7 +52,7 @@ public class SpriteObjPool
 		else
 		{
 			// New clones are numbered sequentially; the counter is shared by both pools.
-			retTr = (Object.Instantiate(sampleTr.gameObject, _rootTr) as GameObject).transform;
+			retTr = Object.Instantiate(sampleTr.gameObject, _rootTr).transform;
 			retTr.gameObject.name = (++_instanceCnt).ToString();
 		}
 

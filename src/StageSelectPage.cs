@@ -68,7 +68,7 @@ public class StageSelectPage
         var itemCnt = (int)(scrSize_x / _itemInterval) + 3;
         for (var i = 0; i < itemCnt; ++i)
         {
-            var newGo = (GameObject)GameObject.Instantiate(sampleTr.gameObject, _itemListTr);
+            var newGo = GameObject.Instantiate(sampleTr.gameObject, _itemListTr);
             newGo.name = "Stage";
             newGo.GetComponent<UIButton>().tweenTarget = null;
 

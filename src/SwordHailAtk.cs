@@ -60,7 +60,7 @@ public class SwordHailAtk : ActiveSkill
 
 	public override void HandleSpriteAniEvent(SpriteAni.SpriteAniEvent spriteAniEvent, SpriteAni spriteAni)
 	{
-		Util.Assert(spriteAni._aniInfo._aniName == _setting.aniName.ToString());
+		Util.Assert(spriteAni._aniInfo._aniName == _setting.aniName);
 
 		if (spriteAniEvent == SpriteAni.SpriteAniEvent.IndexChange && _setting.fireSpriteIdx == spriteAni._curSpriteIdx)
 		{

@@ -21,7 +21,7 @@ public class UpgItemIcon : MonoBehaviour {
 			Transform go = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/UpgItemIcon");
 			_prefabGo = go.gameObject;
 		}
-		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent) as GameObject;
+		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent);
 		Transform createTr = createGameObject.transform;
 		UpgItemIcon upgItemIcon = createGameObject.GetComponent<UpgItemIcon>();
 		createGameObject.name = goName;

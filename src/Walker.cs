@@ -222,7 +222,7 @@ public class Walker : Character
 
 					if (hasJumpTile == true)
 					{
-						Jump_((float)4000.0f, false);
+						Jump_(4000.0f, false);
 					}
 					else
 					{
@@ -330,7 +330,7 @@ public class Walker : Character
 				if (hasJumpTile == true)
 				{
 					// Landing on a jump tile bounces the walker at 4000 instead of landing.
-					Jump_((float)4000.0f, false);
+					Jump_(4000.0f, false);
 				}
 				else
 				{

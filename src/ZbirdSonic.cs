@@ -19,10 +19,10 @@ public class ZbirdSonic : CharSpcObj {
 
         // The search direction is Left when advDir is exactly 1 and Right otherwise, and the stop
         // point is the facing bound of that tile.
-        Tile tile = MainFrame._battleObjMgr._map.FindFirstMeetTile(CompBit.MovingF, Util.GetTileIdx(initialPos.x), Util.GetTileIdx(initialPos.y), (Dir)(advDir == 1f ? Dir.Left : Dir.Right));
+        Tile tile = MainFrame._battleObjMgr._map.FindFirstMeetTile(CompBit.MovingF, Util.GetTileIdx(initialPos.x), Util.GetTileIdx(initialPos.y), advDir == 1f ? Dir.Left : Dir.Right);
         Util.Assert(tile != null);
         _finalPos = initialPos;
-        _finalPos.x = tile.GetBound((Dir)(advDir == 1f ? Dir.Right : Dir.Left));
+        _finalPos.x = tile.GetBound(advDir == 1f ? Dir.Right : Dir.Left);
     }
     public override void Uninit() {
         ClearSpriteAni();
