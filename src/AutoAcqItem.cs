@@ -35,7 +35,7 @@ public class AutoAcqItem
 		switch (_type)
 		{
 		case Type.Exp:
-			_tr = MainFrame._spriteObjPool.Acquire("Exp", 2);
+			_tr = MainFrame._spriteObjPool.Acquire("Exp", GameObjDepth._loot);
 			break;
 		case Type.Gold:
 			_tr = BtResMgr._goldDropItemResources.RequireRes();

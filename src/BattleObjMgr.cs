@@ -233,7 +233,7 @@ public class BattleObjMgr
 							Hammer hammer = new Hammer();
 							// The hammer starts directly above the hero, 150 units for each
 							// vertical screen tile.
-							hammer.Init( this._hero, this._hero._tr.localPosition + new Vector3( 0f, Config._battleScreenVerTileCnt*150f, 0f ) );
+							hammer.Init( this._hero, this._hero._tr.localPosition + new Vector3( 0f, Config._battleScreenVerTileCnt*Config._tileWidth, 0f ) );
 							this._hero._charSpcObjList.Add( hammer );
 						}
 

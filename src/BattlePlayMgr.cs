@@ -346,13 +346,13 @@ public class BattlePlayMgr : PlayMgr
                 int diff = eqItemCnt - optEqItemCnt;
                 // Each item above the optimal count cuts the drop chance by 15 points, e.g. 3 over
                 // gives 55%. At 7 or more over the rate is 0 or less and nothing drops.
-                dropRate = 100 - (diff * 15);
+                dropRate = 100 - (diff * Balancing._moneyDropPctgDecreasePerEqItemCntOver);
             }
 
             if (Util.RandomIntMaxInclusive(0, 99) < dropRate)
             {
                 // Of successful drops, 80% are gold and 20% gems.
-                if (Util.RandomIntMaxInclusive(0, 99) < 80)
+                if (Util.RandomIntMaxInclusive(0, 99) < Balancing._goldDropPctg)
                 {
                     int gold = Db.GetInt(Table.Name.monster_lv, lv.ToString(), "drop_gold", 0);
                     MainFrame._battleObjMgr.CreateMiscDropItem(MiscDropItem.MiscDropItemType.Gold, gold.ToString(), deadChar.GetBodyCenterLocalPos());

@@ -229,7 +229,7 @@ public class BattlePreparePage
 		{
 			Vector3 startPos = _itemIconListTr.localPosition;
 			// Centring icon idx needs the list at x = -250 * idx; it eases there over 0.2 seconds.
-			Vector3 endPos = new Vector3(-250 * _curItemIdx, startPos.y, 0);
+			Vector3 endPos = new Vector3(-_itemIconInterval * _curItemIdx, startPos.y, 0);
 			_listTrLocalPosTransition = new SinTransition_Vector3(Time.time, Time.time + 0.2f, startPos, endPos, Mathf.PI / 2);
 		}
 
@@ -256,16 +256,16 @@ public class BattlePreparePage
 			case TouchPhase.Moved:
 			{
 				// 보이는 첫번재 -> 마지막 순서대로 Loop.
-				float minX = -250 * (_monsterCharIdList.Count - 1);
+				float minX = -_itemIconInterval * (_monsterCharIdList.Count - 1);
 				Vector3 curTrLocalPos = _itemIconListTr.localPosition;
 				curTrLocalPos.x = Util.MinMax(minX, curTrLocalPos.x + deltaPosition.x, 0);
 				_itemIconListTr.localPosition = curTrLocalPos; // 변경된것
 
-				float curItemX = -250 * _curItemIdx;
+				float curItemX = -_itemIconInterval * _curItemIdx;
 
 				for (int i = 0; i < _monsterCharIdList.Count; ++i)
 				{
-					float searchedPoxX = -250 * i;
+					float searchedPoxX = -_itemIconInterval * i;
 
 					// Selects the first icon closer to the list's offset than the current one,
 					// without moving the list.

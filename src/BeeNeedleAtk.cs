@@ -49,8 +49,8 @@ public class BeeNeedleAtk : ActiveSkill {
             randomPos.y += Util.RandomIntMaxInclusive(-7, 7);
             if (MainFrame._battleObjMgr._map.GetTileType(randomPos) == Tile.Type.Empty) {
                 _atkPrepareTargetLocalPos = Util.TilePos2LocalPos(randomPos);
-                _atkPrepareTargetLocalPos.x += Util.RandomFloat(-75, 75);
-                _atkPrepareTargetLocalPos.y += Util.RandomFloat(-75, 75);
+                _atkPrepareTargetLocalPos.x += Util.RandomFloat(-Config._tileWidthHalf, Config._tileWidthHalf);
+                _atkPrepareTargetLocalPos.y += Util.RandomFloat(-Config._tileWidthHalf, Config._tileWidthHalf);
                 break;
             }
         }

@@ -9,7 +9,7 @@ public class BirdBarrel : CharSpcObj {
     }
     public void Init(Character owner, Vector3 beginLocalPos) {
         _owner = owner;
-        _birdBarrelTr = MainFrame._projObjPool.Acquire("BirdBarrel", 30);
+        _birdBarrelTr = MainFrame._projObjPool.Acquire("BirdBarrel", GameObjDepth._projectile);
         _birdBarrelTr.localPosition = beginLocalPos;
 
         var tilePos = Util.LocalPos2TilePos(beginLocalPos);
@@ -50,7 +50,7 @@ public class BirdBarrel : CharSpcObj {
         }
         // Speed grows by 9800 units per second squared; the first frame at 1/60 s moves about 2.7
         // units.
-        _dropVelocity += 9800f * Time.deltaTime;
+        _dropVelocity += Config._gravityAcc * Time.deltaTime;
         float velY = _dropVelocity * Time.deltaTime;
         Vector3 curPos = _birdBarrelTr.localPosition;
         Vector3 dirVec = _targetLocalPos - curPos;

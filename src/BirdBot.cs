@@ -72,7 +72,7 @@ public class BirdBot : Bot
 		Walker hero = MainFrame._battleObjMgr._hero;
 		// Attacks only within one tile (150) horizontally of the hero, while idle, off cooldown
 		// and still showing its barrel.
-		if (hero != null && hero.IsAlive() && Mathf.Abs(hero._tr.localPosition.x - newPos.x) < 150f && _self._curSkill == null && _self._skillList[0].IsCooltimeFinished() && _self._tr.Find("BirdBarrel").gameObject.activeSelf)
+		if (hero != null && hero.IsAlive() && Mathf.Abs(hero._tr.localPosition.x - newPos.x) < Config._tileWidth && _self._curSkill == null && _self._skillList[0].IsCooltimeFinished() && _self._tr.Find("BirdBarrel").gameObject.activeSelf)
 		{
 			_self.Attack(0);
 		}

@@ -28,7 +28,7 @@ public class Box {
 
     _state = State.Closed;
 
-    _tr = MainFrame._spriteObjPool.Acquire(boxType.ToString(), 1);
+    _tr = MainFrame._spriteObjPool.Acquire(boxType.ToString(), GameObjDepth._box);
     _uiSprite = _tr.GetComponent<UISprite>();
     _boxWidth = _uiSprite.width;
 

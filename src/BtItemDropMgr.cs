@@ -34,7 +34,7 @@ public class BtItemDropMgr
             EqItemId eqItemId = UpgItemUtil.GetUpgradeTargetEqItemId(upgItemId);
             // Equipment the hero doesn't own yet drops as the item itself; otherwise its upgrade
             // drops.
-            if (eqItemId != 0 && MainFrame._battleObjMgr._hero._eqItemMgr.GetEqItemCnt(eqItemId) == 0)
+            if (eqItemId != EqItemId.Invalid && MainFrame._battleObjMgr._hero._eqItemMgr.GetEqItemCnt(eqItemId) == 0)
             {
                 MainFrame._battleObjMgr.CreateEquipmentDropItem(eqItemId, spawnPos + new Vector3(0, 150, 0));
             }

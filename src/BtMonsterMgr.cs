@@ -120,7 +120,7 @@ public class BtMonsterMgr {
 			BattlePlayMgr playMgr = MainFrame._battle.GetPlayMgrAsBattlePlayMgr();
 			// In stages up to 50, the phase equal to the stage number uses the final-phase boss
 			// list when the table has one.
-			if (playMgr._stageNo <= 50) {
+			if (playMgr._stageNo <= Const.MAX_STAGE_CNT) {
 				if (paramPhaseNo == playMgr._stageNo) {
 					if (Db.GetStr(Table.Name.monster_set, physicalPhaseNo.ToString(), "final_phase_boss_monster_id_gravity_list").Length > 0) {
 						bossChId = RandMonsterId(Db.GetStr(Table.Name.monster_set, physicalPhaseNo.ToString(), "final_phase_boss_monster_id_gravity_list"));
@@ -128,10 +128,10 @@ public class BtMonsterMgr {
 					}
 				}
 			} else {
-				Util.Assert(playMgr._stageNo == 51);
+				Util.Assert(playMgr._stageNo == Const.INFINITY_STAGE_NO);
 				int stageNo;
 				int stagePhaseNo; 
-				MainFrame._userData.GetTryingStageData(out stageNo, out stagePhaseNo); Util.Assert(stageNo == 51);
+				MainFrame._userData.GetTryingStageData(out stageNo, out stagePhaseNo); Util.Assert(stageNo == Const.INFINITY_STAGE_NO);
 				// In stage 51, every phase beyond the saved trying phase uses the final-phase boss
 				// list when one exists.
 				if (paramPhaseNo > stagePhaseNo) {
@@ -203,7 +203,7 @@ public class BtMonsterMgr {
 				// A hero in midair, or dashing over a gap, is measured from the ground tile below,
 				// so the spawn line is on the floor.
 				if (MainFrame._battleObjMgr._hero._isMidair || MainFrame._battleObjMgr._hero.IsSkillMove()) {
-					Tile placeableTile = MainFrame._battleObjMgr._map.FindFirstMeetTile(12, heroTilePos.x, heroTilePos.y, Dir.Down);
+					Tile placeableTile = MainFrame._battleObjMgr._map.FindFirstMeetTile(CompBit.Land, heroTilePos.x, heroTilePos.y, Dir.Down);
 					Util.Assert(heroTilePos.x == placeableTile._x);
 					heroTilePos.y = placeableTile._y + 1;
 				}
@@ -265,7 +265,7 @@ public class BtMonsterMgr {
 				SpawnData spawnData = spawnDataList[0];
 				spawnData._phaseNo            = paramPhaseNo;
 				// Each portal opens at its offset and the monster appears 1.5 seconds later.
-				spawnData._spawnTime          = Time.time + 1.5f + spawnTimeOffset;
+				spawnData._spawnTime          = Time.time + Balancing._monsterSpawnInitialDur + spawnTimeOffset;
 				spawnData._spawnPos           = spawnPosList[spawnIdx];
 				if (spawnData._characterId == "Bee") {
 					spawnData._spawnPos.y += Util.RandomFloat(300f, 600f);
@@ -278,10 +278,10 @@ public class BtMonsterMgr {
 			}
 			for (int i = 0; i < spawnDataList.Count; i++) {
 				// Other spawns are staggered 0.1 seconds apart after the boss.
-				float spawnTimeOffset = 0.1f*(i+1);
+				float spawnTimeOffset = Balancing._monsterSpawnInterval*(i+1);
 				SpawnData spawnData = spawnDataList[i];
 				spawnData._phaseNo            = paramPhaseNo;
-				spawnData._spawnTime          = Time.time + 1.5f + spawnTimeOffset;
+				spawnData._spawnTime          = Time.time + Balancing._monsterSpawnInitialDur + spawnTimeOffset;
 				spawnData._spawnPos           = spawnPosList[i];
 				if (spawnData._characterId == "Bee") {
 					spawnData._spawnPos.y += Util.RandomFloat(300f, 600f);
@@ -293,7 +293,7 @@ public class BtMonsterMgr {
 		}
 
 		// Set even when nothing was queued, so the next low/mid cycle is always 15 seconds on.
-		_nextLowMidMonsterSpawnTime = Time.time + 15f;
+		_nextLowMidMonsterSpawnTime = Time.time + Balancing._lowMidMonsterSpawnCycle;
 	}
 
 	List<SpawnData> _spawnDataList = new List<SpawnData>();

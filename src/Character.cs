@@ -143,7 +143,7 @@ public abstract class Character : DamageableEntity
     /// Each speed-up level adds 20%, e.g. level 2 gives 1.4; used for attack speed, not for
     /// movement.
     /// </summary>
-    public float _actionSpeedRate { get { return 1f + 0.2f * _actionSpeedIncreaseLv; } }
+    public float _actionSpeedRate { get { return 1f + Balancing._actionSpeedRateAddPerActSpeedIncreaseLv * _actionSpeedIncreaseLv; } }
 
     public virtual bool IsWalkerMidAirDropping()
     {
@@ -167,7 +167,7 @@ public abstract class Character : DamageableEntity
         float actionSpeedRate = 1;
         if (_baseMoveVelocity > 0)
         {
-            actionSpeedRate = (_baseMoveVelocity + 100f * _actionSpeedIncreaseLv) / _baseMoveVelocity;
+            actionSpeedRate = (_baseMoveVelocity + Balancing._moveVelocityAddPerActSpeedIncreaseLv * _actionSpeedIncreaseLv) / _baseMoveVelocity;
         }
         float moveVelocityMul = (actionSpeedRate * 100 + moveSpeedIncPctg) / 100f;
         return moveVelocityMul;
@@ -300,8 +300,8 @@ public abstract class Character : DamageableEntity
             // is forced to 1 damage.
             if (IsHero())
             {
-                _maxHp = 3;
-                _basicAtk = 100;
+                _maxHp = Balancing._heroInitialMaxHp;
+                _basicAtk = Balancing._hero2BaseAtk;
             }
             else
             {
@@ -323,7 +323,7 @@ public abstract class Character : DamageableEntity
         _hp = _maxHp;
 
         // 치명타.
-        _criticalPctg = 0;
+        _criticalPctg = Config._baseCriticalPctg;
 
         _baseMoveVelocity = Db.GetFloat(Table.Name.character, _chId, IsBossMonster() ? "boss_move_velocity" : "move_velocity");
 		_jumpVelocity = Db.GetFloat(Table.Name.character, _chId, "jump_velocity");
@@ -337,12 +337,12 @@ public abstract class Character : DamageableEntity
         int layer = 0;
         if (team == Team.Hero)
         {
-            layer = (GetDamageableEntityType() == DamageableEntity.Type.Walker) ? 15 : 20; // HeroWalkerModel : HeroFlyerModel
+            layer = (GetDamageableEntityType() == DamageableEntity.Type.Walker) ? GameObjDepth._hero : GameObjDepth._heroFlyer; // HeroWalkerModel : HeroFlyerModel
         }
         else
         {
             Util.Assert(team == Team.Monster);
-            layer = (GetDamageableEntityType() == DamageableEntity.Type.Walker) ? 10 : 21; // MonsterWalkerModel : MonsterFlyerModel
+            layer = (GetDamageableEntityType() == DamageableEntity.Type.Walker) ? GameObjDepth._monster : GameObjDepth._monsterFlyer; // MonsterWalkerModel : MonsterFlyerModel
             if (!IsBossMonster()) layer += 1; // MonsterWalkerModelWithMap : MonsterFlyerModelWithMap
         }
         _tr = MainFrame._charModelPool.Acquire(sampleName, layer);
@@ -483,7 +483,7 @@ public abstract class Character : DamageableEntity
                     _bossIconTr = BtResMgr._bossIconResources.RequireRes();
                     // The first boss speed-up happens 15 seconds after spawn and every 15 seconds
                     // after that; see Update.
-                    _bossActionSpeedIncreaseTime = Time.time + 15f;
+                    _bossActionSpeedIncreaseTime = Time.time + Balancing._bossActionSpeedIncreaseCycle;
                     SetActionSpeedIncreaseLv(0);
                     UpdateBossIconPos();
                     RefreshBossStatusBar();
@@ -555,7 +555,7 @@ public abstract class Character : DamageableEntity
         }
         _charSpcObjList.Clear();
 
-        HpBar hpBar = HpBar.GetHpBar(this, false, 140);
+        HpBar hpBar = HpBar.GetHpBar(this, false, Config._hpBarMinWidth);
         hpBar.Off();
 
         if (_bossIconTr != null)
@@ -674,7 +674,7 @@ public abstract class Character : DamageableEntity
                         MainFrame._battleObjMgr._monsterTeamEntityList[n].SetActionSpeedIncreaseLv(newLv);
                     }
                 }
-                _bossActionSpeedIncreaseTime = Time.time + 15f;
+                _bossActionSpeedIncreaseTime = Time.time + Balancing._bossActionSpeedIncreaseCycle;
             }
         }
 
@@ -912,9 +912,9 @@ public abstract class Character : DamageableEntity
         // A hero that survives is knocked back, stiffened for 0.2 s and made immune for 2 s.
         if (IsHero() && IsAlive())
         {
-            Setknockback(1, 50 * knockbackDirX); // 살아(IsAlive()) 있을 때만 넉백.
-            SetStiff(1, 0.2f);
-            SetImmune(2);
+            Setknockback(1, Balancing._heroDamageKbackDist * knockbackDirX); // 살아(IsAlive()) 있을 때만 넉백.
+            SetStiff(1, Balancing._heroDamageStiffDur);
+            SetImmune(Balancing._heroDamageImmuneDur);
         }
 
         if (IsMonster())
@@ -925,7 +925,7 @@ public abstract class Character : DamageableEntity
 
         if (!IsDead() && !isSelfExploded && !_hideHpBar && _team != Team.Hero)
         {
-            HpBar hpBar = HpBar.GetHpBar(this, false, (int)Mathf.Max(140f, _bodyWidth * (2f / 3f)));
+            HpBar hpBar = HpBar.GetHpBar(this, false, (int)Mathf.Max(Config._hpBarMinWidth, _bodyWidth * (2f / 3f)));
             hpBar.ApplyDamage(this, _hp, _maxHp);
         }
 
@@ -963,7 +963,7 @@ public abstract class Character : DamageableEntity
                 // Each new text in the group is offset 70 up and 35 sideways in the knockback
                 // direction, e.g. the third one is shifted by (70, 140).
                 int passDmgTxtCnt = _damageTextCmptList.Count;
-                float yAxisAdjustHeight = 70 * passDmgTxtCnt;
+                float yAxisAdjustHeight = Config._damageTextHitAccRisingHeight * passDmgTxtCnt;
                 float xAxisAdjustWidht = 35 * passDmgTxtCnt;
                 Vector3 damageTextPos = barPos + new Vector3(xAxisAdjustWidht * knockbackDirX, yAxisAdjustHeight);
                 instGameObjTr.localPosition = damageTextPos;

@@ -55,7 +55,7 @@ public class ChaseProj : Projectile {
         _hitSnd = hitSnd;
 
         Util.Assert(_tr == null);
-        _tr = MainFrame._projObjPool.Acquire(projSampleName, 30);
+        _tr = MainFrame._projObjPool.Acquire(projSampleName, GameObjDepth._projectile);
         _tr.localPosition = initialLocalPos;
         _boxCollider = _tr.GetComponent<BoxCollider2D>();
 
@@ -102,7 +102,7 @@ public class ChaseProj : Projectile {
         _targetDir.Normalize();
         _advDir = _targetDir;
         _advDist = 0f;
-        _targetInstanceId = 0;
+        _targetInstanceId = DamageableEntity._invalidInstanceId;
     }
 
     /// <summary>
@@ -137,7 +137,7 @@ public class ChaseProj : Projectile {
         if (isTraceAvailable) {
             Vector3 projPos = _tr.localPosition;
 
-            if (_targetInstanceId == 0) {
+            if (_targetInstanceId == DamageableEntity._invalidInstanceId) {
                 // The candidate list is the enemy team's list. A random pick that is dead leaves
                 // the id at 0, so a new pick is tried next frame.
                 List<Character> targetCandidateList = (enemyTeam == Team.Monster) ? MainFrame._battleObjMgr._monsterTeamEntityList : MainFrame._battleObjMgr._heroTeamEntityList;
@@ -151,7 +151,7 @@ public class ChaseProj : Projectile {
                 }
             }
 
-            if (_targetInstanceId != 0) {
+            if (_targetInstanceId != DamageableEntity._invalidInstanceId) {
                 if (MainFrame._battleObjMgr.IsCharacterDead(_targetInstanceId)) {
                     // Find another target
                     if (enemyTeam == Team.Monster) {

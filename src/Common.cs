@@ -14,7 +14,7 @@ public class Common
 
 	public void Handle_SeeAds_GetDiamond_Finished()
 	{
-		int gemAmount = 200;
+		int gemAmount = Balancing.kSeeAds_RewardGem;
 		MainFrame._userData.AddGem(gemAmount);
 		// Stores the grant time in UTC Unix time for the ad cooldown.
 		MainFrame._userData._seeAdsGemGetUnixTime = Util.GetUnixTime_UtcNow();

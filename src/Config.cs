@@ -5,7 +5,7 @@ public class Config
 	public const float _floorY_TODO_delete = 0f;
 
 	/// <summary>
-	/// Reference UI resolution; the tile-count math below uses these literal 1280 and 720 values.
+	/// Reference UI resolution that the tile-count math below uses.
 	/// </summary>
 	public const float _nguiScreenPixelWidth = 1280f;
 
@@ -86,7 +86,7 @@ public class Config
 			{
 				// Tiles that fit across the screen plus 2 for partial edge tiles. Example: scale
 				// 0.8 gives 1280/0.8/150 = 10.67, truncated to 10, plus 2 = 12.
-				s_battleScreenHorTileCnt = (int)(1280f * (1f / _battleRootLocalScale) / 150f) + 2;
+				s_battleScreenHorTileCnt = (int)(_nguiScreenPixelWidth * (1f / _battleRootLocalScale) / _tileWidth) + 2;
 				Debug.Log("s_battleScreenHorTileCnt " + s_battleScreenHorTileCnt);
 			}
 			return s_battleScreenHorTileCnt;
@@ -101,7 +101,7 @@ public class Config
 			{
 				// Same as the horizontal count with 3 spare rows. Example: scale 0.8 gives
 				// 720/0.8/150 = 6, plus 3 = 9.
-				s_battleScreenVerTileCnt = (int)(720f * (1f / _battleRootLocalScale) / 150f) + 3;
+				s_battleScreenVerTileCnt = (int)(_nguiScreenPixelHeight * (1f / _battleRootLocalScale) / _tileWidth) + 3;
 				Debug.Log("s_battleScreenVerTileCnt " + s_battleScreenVerTileCnt);
 			}
 			return s_battleScreenVerTileCnt;
@@ -116,7 +116,7 @@ public class Config
 			{
 				// Half the horizontal tiles minus one, in units. Example: 12 tiles gives (6-1)*150
 				// = 750.
-				s_heroAtkRange = (float)(_battleScreenHorTileCnt / 2 - 1) * 150f;
+				s_heroAtkRange = (float)(_battleScreenHorTileCnt / 2 - 1) * _tileWidth;
 				Debug.Log("s_heroAtkRange " + s_heroAtkRange);
 			}
 			return s_heroAtkRange;

@@ -9,7 +9,7 @@ public class DamageText : MonoBehaviour
     /// Each new text takes the next depth so later numbers draw above earlier ones; call
     /// ResetDamageTextDepth to return it to 800.
     /// </summary>
-    public static int s_damageTextDepth = 800;
+    public static int s_damageTextDepth = GameObjDepth._damageText;
 
     private UILabel _uiLabel = null;
 
@@ -49,7 +49,7 @@ public class DamageText : MonoBehaviour
     // </summary>
     public static void ResetDamageTextDepth()
     {
-        s_damageTextDepth = 800;
+        s_damageTextDepth = GameObjDepth._damageText;
     }
 
     // <summary>

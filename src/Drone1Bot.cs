@@ -140,7 +140,7 @@ public class Drone1Bot : Bot
 			Vector3 toDest = destPos - localPosition;
 			// Drone moves at 2000 units/s and snaps to the destination when within one frame's
 			// step.
-			float moveDist = 2000f * Time.deltaTime;
+			float moveDist = _droneMoveSpeed * Time.deltaTime;
 			if (toDest.magnitude <= moveDist)
 			{
 				_self._tr.localPosition = destPos;
@@ -161,7 +161,7 @@ public class Drone1Bot : Bot
 			_self._tr.localPosition = heroPos + _relativePosFromHero + floatingOffset;
 			if (_floatingMoveTrans.IsEnd(Time.time))
 			{
-				_floatingMoveTrans.Reset(Time.time, Time.time + 5f, floatingOffset, DroneUtil.RandFloatingTargetPos(), Mathf.PI / 2f);
+				_floatingMoveTrans.Reset(Time.time, Time.time + DroneUtil.kFloatingCycle, floatingOffset, DroneUtil.RandFloatingTargetPos(), Mathf.PI / 2f);
 			}
 			break;
 		}
@@ -172,7 +172,7 @@ public class Drone1Bot : Bot
 			Vector3 targetPos = target._tr.localPosition;
 			Vector3 destPos = targetPos + _relativePosFromTarget;
 			Vector3 toDest = destPos - localPosition;
-			float moveDist = 2000f * Time.deltaTime;
+			float moveDist = _droneMoveSpeed * Time.deltaTime;
 			if (toDest.magnitude <= moveDist)
 			{
 				_self._tr.localPosition = destPos;
@@ -195,7 +195,7 @@ public class Drone1Bot : Bot
 				{
 					// A 0.1 s dip of 15 units with a half sine phase (PI) plays before firing,
 					// rising and returning to 0.
-					_atkFlinchYTrans.Reset(Time.time, Time.time + 0.1f, 0f, 15f, Mathf.PI);
+					_atkFlinchYTrans.Reset(Time.time, Time.time + _atkFlinchDur, 0f, _atkFlinchY, Mathf.PI);
 					_atkFlinchYTrans._bool = true;
 				}
 			}
@@ -241,7 +241,7 @@ public class Drone1Bot : Bot
 			_relativePosFromHero = DroneUtil.RandDrone1RelativePosFromHero();
 			break;
 		case State.FloatingOnTheHero:
-			_floatingMoveTrans.Reset(Time.time, Time.time + 5f, Vector3.zero, DroneUtil.RandFloatingTargetPos(), Mathf.PI / 2f);
+			_floatingMoveTrans.Reset(Time.time, Time.time + DroneUtil.kFloatingCycle, Vector3.zero, DroneUtil.RandFloatingTargetPos(), Mathf.PI / 2f);
 			break;
 		case State.MoveToTarget:
 			_relativePosFromTarget = RandRelativePosFromTarget();

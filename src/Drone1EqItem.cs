@@ -13,7 +13,7 @@ public class Drone1EqItem : EqItem {
 
   public static string GetDesc(int itemCnt) {
     // The arguments are fixed values filled into the description text; the item count is not used.
-    return string.Format(Db.GetStr(Table.Name.eq_item, EqItemId.Drone1.ToString(), "desc_" + MainFrame._userData._languageCode), 20, 1.0f);
+    return string.Format(Db.GetStr(Table.Name.eq_item, EqItemId.Drone1.ToString(), "desc_" + MainFrame._userData._languageCode), Balancing._drone1AtkPowerPctg, 1.0f);
   }
 
   public override EqItemId GetItemId() {

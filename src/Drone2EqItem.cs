@@ -12,7 +12,7 @@ public class Drone2EqItem : EqItem {
 
   public static string GetDesc(int itemCnt) {
     // Fixed format arguments; the item count is ignored.
-    return string.Format(Db.GetStr(Table.Name.eq_item, EqItemId.Drone2.ToString(), "desc_" + MainFrame._userData._languageCode), 40, 0.5f);
+    return string.Format(Db.GetStr(Table.Name.eq_item, EqItemId.Drone2.ToString(), "desc_" + MainFrame._userData._languageCode), Balancing._drone2AtkPowerPctg, 0.5f);
   }
 
   public override EqItemId GetItemId() {

@@ -42,7 +42,7 @@ public class Drop {
 
       float minY = float.MinValue;
       // With no tile found below, minY stays at float.MinValue and the fall never ends.
-      Tile firstMeetTile = MainFrame._battleObjMgr._map.FindFirstMeetTile(12, tileX, tileY, Dir.Down);
+      Tile firstMeetTile = MainFrame._battleObjMgr._map.FindFirstMeetTile(CompBit.Land, tileX, tileY, Dir.Down);
       if (firstMeetTile != null) {
         minY = firstMeetTile.GetBound(Dir.Up);
       }
@@ -55,7 +55,7 @@ public class Drop {
       } else {
         // Gravity is applied only while still falling; velocity stays zero or negative, as
         // asserted above.
-        _yVelocity += (-9800.0f * Time.deltaTime);
+        _yVelocity += (-Config._gravityAcc * Time.deltaTime);
       }
       
       _localPos = nextLocalPos;

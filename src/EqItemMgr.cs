@@ -25,8 +25,8 @@ public class SnowflakeEqItem : EqItem
 	/// </summary>
 	public static string GetDesc(int itemCnt)
 	{
-		var percentDamageBonus = 80;
-		var dmgMul = 0.5f;
+		var percentDamageBonus = Balancing._snowflakeAtkPowerPctg;
+		var dmgMul = Balancing._snowflakeStiffDur;
 
 		var desc = Db.GetStr(Table.Name.eq_item, EqItemId.Snowflake.ToString(), "desc_" + MainFrame._userData._languageCode);
 		return string.Format(desc, percentDamageBonus, dmgMul);
@@ -121,7 +121,7 @@ public class SnowflakeEqItem : EqItem
 						}
 
 						monster.SetDamage(_owner, damage, false, false);
-						monster.SetStiff(1, 0.5f, false);
+						monster.SetStiff(1, Balancing._snowflakeStiffDur, false);
 						MainFrame._battleObjMgr._battleCameraShaker.Start(Shaker.Preset.Snowflake);
 						var hitFx = MainFrame._fxMgr.Play_LocalPos("Hit_Snowflake", snowflake._projTr.localPosition, 1f, false);
 						var fxSubComp = SpriteSubComponent.GetSpriteSubComponent(hitFx._tr);
@@ -138,7 +138,7 @@ public class SnowflakeEqItem : EqItem
 						// slot waits 10 seconds before AcquireSnowflakeProj runs again.
 						MainFrame._projObjPool.Release(snowflake._projTr);
 						snowflake._projTr = null;
-						snowflake._rechargeTime = Time.time + 10f;
+						snowflake._rechargeTime = Time.time + Balancing._snowflakeRechargeDur;
 					}
 				}
 			}
@@ -191,7 +191,7 @@ public class SnowflakeEqItem : EqItem
 	{
 		++_cnt;
 
-		for (var i = 0; i < 2; ++i)
+		for (var i = 0; i < Balancing._snowflakeCntPerItem; ++i)
 		{
 			AddIceBlock();
 		}
@@ -204,14 +204,14 @@ public class SnowflakeEqItem : EqItem
 
 	private int GetIceBlockCnt()
 	{
-		return _cnt * 2;
+		return _cnt * Balancing._snowflakeCntPerItem;
 	}
 
 	private Transform AcquireSnowflakeProj()
 	{
 		// The projectile starts 150 units above the owner and snaps onto the orbit on the next
 		// Update.
-		var projTr = MainFrame._projObjPool.Acquire("Snowflake", 30);
+		var projTr = MainFrame._projObjPool.Acquire("Snowflake", GameObjDepth._projectile);
 
 		projTr.localPosition = _owner.GetTransform().localPosition + new Vector3(0f, 150f, 0f);
 

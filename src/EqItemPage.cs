@@ -174,9 +174,8 @@ public class EqItemPage {
 		if (moveIconToCenter) {
 			var curPos = _itemIconListTr.localPosition;
 			// The list moves left by 150 per index so the chosen icon sits at x = 0; for example
-			// index 3 slides the list to x = -450 in 0.2 seconds. This 150 must match
-			// _itemIconInterval or icons drift off centre.
-			var dst = new Vector3(-150 * _curItemIdx, curPos.y);
+			// index 3 slides the list to x = -450 in 0.2 seconds.
+			var dst = new Vector3(-_itemIconInterval * _curItemIdx, curPos.y);
 			_listTrLocalPosTransition = new SinTransition_Vector3(Time.time, Time.time + 0.2f, curPos, dst);
 		}
 		for (var i = 0; i < _saleItemDataList.Count; i++) {
@@ -211,7 +210,7 @@ public class EqItemPage {
 			var useBn = _tr.Find("Bn_UpgradeItem");
 			// Below a count of 30 the upgrade button is shown beside the toggle; at 30 or more
 			// only the toggle is shown.
-			if (eqItemCnt < 30) {
+			if (eqItemCnt < Balancing.kMaxEqItemCnt) {
 				ActivateAndSetPos(_tr.Find("Bn_ToggleUse"), useBn);
 			}
 			else {
@@ -326,19 +325,19 @@ public class EqItemPage {
 		case TouchPhase.Moved: {
 				// The list can slide from 0 (first icon centred) to -150 * (Count - 1) (last icon
 				// centred); with 5 entries minX is -600.
-				var minX = -150 * (_saleItemDataList.Count - 1);
+				var minX = -_itemIconInterval * (_saleItemDataList.Count - 1);
 
 				var v = _itemIconListTr.localPosition;
 				v.x = Util.MinMax(minX, v.x + deltaPosition.x, 0);
 				_itemIconListTr.localPosition = v;
 
 				// 현재 선택된 item 표시
-				var targetX = -150 * _curItemIdx;
+				var targetX = -_itemIconInterval * _curItemIdx;
 				// Only one step is taken per Moved event: the first index nearer to the list
 				// position than the current one becomes current, without re-centring, so a fast
 				// drag can leave the selection a few icons behind until Ended snaps to it.
 				for (var i = 0; i < _saleItemDataList.Count; i++) {
-					var x = -150 * i;
+					var x = -_itemIconInterval * i;
 					if (i != _curItemIdx && Mathf.Abs(x - v.x) < Mathf.Abs(targetX - v.x)) {
 						ShowItemInfo(i, false);
 						break;
@@ -364,7 +363,7 @@ public class EqItemPage {
 			if (_saleItemDataList[_curItemIdx]._saleItemType == SaleItemType.ItemSlot) {
 				// At most 5 slots can be bought; the checks run in the order full, locked, then
 				// gem balance, and only the first failing one is reported.
-				if (MainFrame._userData.GetEqItemSlotCnt() < 5) {
+				if (MainFrame._userData.GetEqItemSlotCnt() < Balancing.kMaxEqItemSlotCnt) {
 					if (Unlock.IsEqItemSlotUnlocked()) {
 						// The price is read from the slot count before AddEqItemSlot raises it.
 						var cost = Price.GetNextEqItemSlotCostGem(MainFrame._userData.GetEqItemSlotCnt());

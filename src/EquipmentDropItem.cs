@@ -36,7 +36,7 @@ public class EquipmentDropItem : DropItem {
     SetLocalPos(saveEqLocalPos);
     _drop = new Drop(saveEqLocalPos, Drop._delayTime2);
     // Lifetime counts from the end of the drop delay, so the item stays 17 seconds after spawn.
-    _finishTime = Time.time + Drop._delayTime2 + 15.0f; // 15 seconds will be remained on map.
+    _finishTime = Time.time + Drop._delayTime2 + Balancing._dropItemLifeDur; // 15 seconds will be remained on map.
 
     // Equipment item info display.
     EqItemIcon eqItemIcon = _tr.GetComponent<EqItemIcon>();

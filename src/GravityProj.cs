@@ -41,7 +41,7 @@ public class GravityProj : Projectile {
         _atkOrder = atkOrder;
         Util.Assert(_tr == null);
 
-        _tr = MainFrame._projObjPool.Acquire(_skillObj._setting.projName, 30);
+        _tr = MainFrame._projObjPool.Acquire(_skillObj._setting.projName, GameObjDepth._projectile);
         _boxCollider = _tr.GetComponent<BoxCollider2D>();
 
         _velocity = initialVelocity;
@@ -134,7 +134,7 @@ public class GravityProj : Projectile {
             _tr.localPosition = newProjLocalPos;
             // Gravity is applied after the move, so in this frame the shot moves with the velocity
             // it had before gravity. Example: at 60 fps, vy drops by about 163 each frame.
-            _velocity.y -= 9800f * Time.deltaTime;
+            _velocity.y -= Config._gravityAcc * Time.deltaTime;
         }
     }
 }

@@ -54,7 +54,7 @@ public class Hammer : CharSpcObj {
     public override void Update() {
         // Motion and damage run only while falling, so nothing is hit after landing.
         if (_finishTime == 0f) {
-            _dropVelocity += 9800f * Time.deltaTime;
+            _dropVelocity += Config._gravityAcc * Time.deltaTime;
             float velY = _dropVelocity * Time.deltaTime;
             Vector3 curPos = _hammerTr.localPosition;
             Vector3 dirVec = _finalLocalPos - curPos;
@@ -83,7 +83,7 @@ public class Hammer : CharSpcObj {
                     int finalDmg = _owner.GetAtkValue(mul, 1);
 
                     ch.SetDamage(_owner, finalDmg, false, false);
-                    ch.SetStiff(1, 1.2f, true);
+                    ch.SetStiff(1, Balancing._hammerStiffDur, true);
                     _damagedCharInstIdList.Add(ch._instanceId);
                 }
             }

@@ -16,7 +16,7 @@ public class HammerEqItem : EqItem {
   }
 
   public static string GetDesc(int itemCnt) {
-    return string.Format(Db.GetStr(Table.Name.eq_item, EqItemId.Hammer.ToString(), "desc_" + MainFrame._userData._languageCode), 1.2f, 240);
+    return string.Format(Db.GetStr(Table.Name.eq_item, EqItemId.Hammer.ToString(), "desc_" + MainFrame._userData._languageCode), Balancing._hammerStiffDur, Balancing._hammerAtkPowerPctg);
   }
 
   public override EqItemId GetItemId() {
@@ -47,7 +47,7 @@ public class HammerEqItem : EqItem {
     // ground; once running it keeps counting in midair.
     if ((_remainedCnt < _cnt) && (_remainedChargeTime == 0.0f) && (_owner as Walker)._isMidair == false) {
       // Recharge starts on this frame without counting down; counting begins on the next frame.
-      _remainedChargeTime = 10.0f; // recharging time.
+      _remainedChargeTime = Balancing._hammerRechargeDur; // recharging time.
     } else if (_remainedChargeTime > 0.0f) {
       // Clamped to exactly 0 so the zero checks match on the frame it ends.
       _remainedChargeTime = Math.Max(_remainedChargeTime - Time.deltaTime, 0.0f);

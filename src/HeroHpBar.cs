@@ -58,7 +58,7 @@ public class HeroHpBar
 				beginHp = (int)_hpBarDamageEffectTransition.CalcValue(Time.time);
 			}
 			_hpBarDamageEffectTransition = new SinTransition_double(Time.time, Time.time + 0.6f, beginHp, newHp, Mathf.PI/2.0f);
-			_shaker.Start(new Vector2(10.0f, 5.0f), 0.2f, 1.0f/30.0f);
+			_shaker.Start(new Vector2(10.0f, 5.0f), 0.2f, GameConst.demoDeltaTime);
 		}
 	}
 

@@ -73,7 +73,7 @@ public class Lobby
         
         if (MainFrame._userData._isGameDataReset)
         {
-            string str = string.Format(Db.GetLanguageStr("update_game_data_reset_msg"), "0.902", 5000, 1000);
+            string str = string.Format(Db.GetLanguageStr("update_game_data_reset_msg"), "0.902", UserData._gameDataResetBonusGold, UserData._gameDataResetBonusGem);
             int fontSize = Db.GetLanguageStrFontSize("update_game_data_reset_msg");
             Util.Assert(fontSize > 0);
             MainFrame._commonUi._notifyBox.AddMsgNotify(str, fontSize);

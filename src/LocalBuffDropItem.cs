@@ -81,7 +81,7 @@ public class LocalBuffDropItem : DropItem {
     _timeLabel.text = string.Empty;
 
     // Unlike the other drops, this lifetime starts at spawn and includes the drop delay.
-    float LOCAL_BUFF_LIFETIME = 60.0f;
+    float LOCAL_BUFF_LIFETIME = Balancing._localBuffItemDur;
     _finishTime = Time.time + LOCAL_BUFF_LIFETIME;
   }
 

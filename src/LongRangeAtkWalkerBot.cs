@@ -84,7 +84,7 @@ public class LongRangeAtkWalkerBot : Bot {
 
             // Decisions run every 0.3 s instead of every frame, which stops rapid direction
             // flipping.
-            this._nextBehaviourDecisionTime = Time.time + 0.3f;
+            this._nextBehaviourDecisionTime = Time.time + Config._botChaseBehaviourDecisionCycle;
         }
     }
 

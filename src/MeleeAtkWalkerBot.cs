@@ -61,7 +61,7 @@ public class MeleeAtkWalkerBot : Bot {
             float newMoveDirX = this._self._moveDir;
             // A 1-unit dead zone stops it flipping direction while standing right on the hero.
             if (this._self._curSkill == null &&
-                Mathf.Abs(selfLocalPos.x - enemyLocalPos.x) > 1f) {
+                Mathf.Abs(selfLocalPos.x - enemyLocalPos.x) > Config._closeEnoughDist) {
                 if (enemyLocalPos.x < selfLocalPos.x) {
                     newMoveDirX = -1f;
                 } else {
@@ -113,7 +113,7 @@ public class MeleeAtkWalkerBot : Bot {
 
             this._self.Move(newMoveDirX, true, false);
 
-            this._idleNextBehaviourDecisionTime = Time.time + 0.3f;
+            this._idleNextBehaviourDecisionTime = Time.time + Balancing._monsterIdleDirDecisionCycle;
         }
     }
 

@@ -40,7 +40,7 @@ public class MiscDropItem : DropItem {
       case MiscDropItemType.PlayGuide:
         // Play guide and key come from the sprite pool, gold and gems from the resource managers;
         // Uninit must match this.
-        _tr = MainFrame._spriteObjPool.Acquire("PlayGuide", 2);
+        _tr = MainFrame._spriteObjPool.Acquire("PlayGuide", GameObjDepth._loot);
         _halfWidth = _tr.GetComponent<UISprite>().width / 2.0f;
         _frameSprite = _tr.GetComponent<UISprite>();
         break;
@@ -51,17 +51,17 @@ public class MiscDropItem : DropItem {
         _frameSprite = _tr.GetComponent<UISprite>();
         // Lifetime runs 15 seconds past the drop delay; guide and key leave finish time at 0, so
         // they never expire.
-        _finishTime = Time.time + Drop._delayTime1 + 15.0f; // 15 seconds will be remained on map.
+        _finishTime = Time.time + Drop._delayTime1 + Balancing._dropItemLifeDur; // 15 seconds will be remained on map.
         break;
       case MiscDropItemType.Gem:
         _tr = BtResMgr._gemDropItemResources.RequireRes();
         // The gem sprite is on the first child, so size and fading use that child.
         _halfWidth = _tr.GetChild(0).GetComponent<UISprite>().width / 2.0f;
         _frameSprite = _tr.GetChild(0).GetComponent<UISprite>();
-        _finishTime = Time.time + Drop._delayTime1 + 15.0f; // 15 seconds will be remained on map.
+        _finishTime = Time.time + Drop._delayTime1 + Balancing._dropItemLifeDur; // 15 seconds will be remained on map.
         break;
       case MiscDropItemType.Key:
-        _tr = MainFrame._spriteObjPool.Acquire("Key", 2);
+        _tr = MainFrame._spriteObjPool.Acquire("Key", GameObjDepth._loot);
         _halfWidth= _tr.GetComponent<UISprite>().width / 2.0f;
         _frameSprite = _tr.GetComponent<UISprite>();
         break;

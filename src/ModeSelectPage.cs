@@ -72,7 +72,7 @@ public class ModeSelectPage
         case "Bn_Infinite":
             if (Unlock.IsInfiniteModeUnlocked())
             {
-                MainFrame._battle._stageNo = 51;
+                MainFrame._battle._stageNo = Const.INFINITY_STAGE_NO;
                 MainFrame.SetState(MainFrame.State.Battle);
             }
             break;

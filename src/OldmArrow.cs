@@ -13,7 +13,7 @@ public class OldmArrow : CharSpcObj {
     }
     public void Init(Character owner, Vector3 initialPos, Vector3 targetPos) {
         _owner = owner;
-        _tr = MainFrame._projObjPool.Acquire("OldmArrow", 30);
+        _tr = MainFrame._projObjPool.Acquire("OldmArrow", GameObjDepth._projectile);
         _tr.localPosition = initialPos;
         // Initial and target positions must differ, or the direction cannot be normalized.
         _flyDir = targetPos - initialPos;

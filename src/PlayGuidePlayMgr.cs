@@ -14,7 +14,7 @@ public class PlayGuidePlayMgr : PlayMgr {
 	public const float kPlayGuideShowingDur = 5f;
 	
 	public override void Init(int stageNo) {
-		Util.Assert(stageNo == 0);
+		Util.Assert(stageNo == Balancing.kPlayGuideStageNo);
 		string mapId = Db.GetStr(Table.Name.stage, stageNo.ToString(), "map_id");
 		MainFrame._battleObjMgr.ResetGameObjs(mapId, true);
 
@@ -126,9 +126,9 @@ public class PlayGuidePlayMgr : PlayMgr {
 				MainFrame._userData.GetTryingStageData(out curStageNo, out curStagePhase);
 				// The reward is paid only while stage 0 is the trying stage, then stage 0 is
 				// marked cleared.
-				if (curStageNo == 0) {
-					int rewardGold = ClearReward.GetRewardGold(0);
-					int rewardGem = ClearReward.GetRewardGem(0);
+				if (curStageNo == Balancing.kPlayGuideStageNo) {
+					int rewardGold = ClearReward.GetRewardGold(Balancing.kPlayGuideStageNo);
+					int rewardGem = ClearReward.GetRewardGem(Balancing.kPlayGuideStageNo);
 					Util.Assert(!(rewardGold > 0 && rewardGem > 0));
 					if (rewardGold > 0) {
 						MainFrame._userData.AddGold(rewardGold);
@@ -141,7 +141,7 @@ public class PlayGuidePlayMgr : PlayMgr {
 						MainFrame._battle._mainPage.SetBattleNotice(noticeStr);
 					}
 					MainFrame._commonUi.RefreshMoney();
-					MainFrame._userData.SetNewClearStageNo(0);
+					MainFrame._userData.SetNewClearStageNo(Balancing.kPlayGuideStageNo);
 				}
 				{
 					MainFrame._battle._resultPage.Activate();

@@ -51,7 +51,7 @@ public class PreUpgItemPage {
 		if (_applyItemId != UpgItemId.Invalid) {
 			// The boost is given to the hero only when leaving the page, so toggling while the
 			// page is open costs nothing.
-			MainFrame._battleObjMgr._hero._upgradeMgr.AddUpgradeLv(_applyItemId, 5);
+			MainFrame._battleObjMgr._hero._upgradeMgr.AddUpgradeLv(_applyItemId, Price._preUpgItemLv);
 			MainFrame._commonUi.RefreshHeroInfo();
 		}
 		_upgItemIdList = null;
@@ -103,7 +103,7 @@ public class PreUpgItemPage {
 		_tr.Find("Bn_ToggleApply").gameObject.SetActive(false);
 		UpgItemId curItemId = _upgItemIdList[_curItemIdx];
 		string name = UpgItemUtil.GetName(curItemId);
-		string desc = string.Format("{0} (Lv.{1} +{2}%)", UpgItemUtil.GetDesc(curItemId), 5, UpgItemUtil.GetValue(curItemId, 5));
+		string desc = string.Format("{0} (Lv.{1} +{2}%)", UpgItemUtil.GetDesc(curItemId), Price._preUpgItemLv, UpgItemUtil.GetValue(curItemId, Price._preUpgItemLv));
 		_tr.Find("ItemInfo/Name").GetComponent<UILabel>().text = name;
 		_tr.Find("ItemInfo/Desc").GetComponent<UILabel>().text = desc;
 		if (_purchasedUpgItemIdList.Contains(curItemId) == false) {
@@ -195,7 +195,7 @@ public class PreUpgItemPage {
 			if (costType == Price.CostType.Gold && MainFrame._userData.GetCurGold() >= costValue
 			||  costType == Price.CostType.Gem && MainFrame._userData.GetCurGem() >= costValue) {
 				Util.Assert(MainFrame._userData.GetPreUpgItemIdList().Contains(curItemId) == false);
-				MainFrame._userData.AddPreUpgItem(curItemId, Util.GetUnixTime_UtcNow() + 7200);
+				MainFrame._userData.AddPreUpgItem(curItemId, Util.GetUnixTime_UtcNow() + Price._preUpgItemApplyDurSec);
 				if (costType == Price.CostType.Gold) {
 					MainFrame._userData.ConsumeGold(costValue, UserData.ConsumeGoldType.BuySpItem);
 				} else if (costType == Price.CostType.Gem) {
@@ -256,7 +256,7 @@ public class PreUpgItemPage {
 		// changed while the ad played.
 		UpgItemId curItemId = _upgItemIdList[itemIdx];
 		Util.Assert(MainFrame._userData.GetPreUpgItemIdList().Contains(curItemId) == false);
-		MainFrame._userData.AddPreUpgItem(curItemId, Util.GetUnixTime_UtcNow() + 7200);
+		MainFrame._userData.AddPreUpgItem(curItemId, Util.GetUnixTime_UtcNow() + Price._preUpgItemApplyDurSec);
 		_purchasedUpgItemIdList.Add(curItemId);
 		_applyItemId = curItemId;
 		RefreshItemIcons();

@@ -14,7 +14,7 @@ public class RosePollen : CharSpcObj {
     }
     public void Init(Character owner, Vector3 initialPos, Vector3 targetPos, float atkSpeedMul) {
         _owner = owner;
-        _tr = MainFrame._projObjPool.Acquire("RosePollen", 30);
+        _tr = MainFrame._projObjPool.Acquire("RosePollen", GameObjDepth._projectile);
         _tr.localPosition = initialPos;
         _atkSpeedMul = atkSpeedMul;
 

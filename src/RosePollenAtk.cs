@@ -82,8 +82,8 @@ public class RosePollenAtk : ActiveSkill
 				tilePos.y = tilePos.y + Util.RandomIntMaxInclusive(0, 5);
 
 				Vector3 localPos = Util.TilePos2LocalPos(tilePos);
-				localPos.x += Util.RandomFloat(-75, 75);
-				localPos.y += Util.RandomFloat(-75, 75);
+				localPos.x += Util.RandomFloat(-Config._tileWidthHalf, Config._tileWidthHalf);
+				localPos.y += Util.RandomFloat(-Config._tileWidthHalf, Config._tileWidthHalf);
 
 				RosePollen charSpcObj = new RosePollen();
 				charSpcObj.Init(_self, nodeLocalPos, localPos, _atkSpeedMul);

@@ -98,7 +98,7 @@ public class ScrollSensor
                         Vector3 deltaPosition = Input.mousePosition - _prevMousePos;
                         // Deltas are scaled to a 1280-wide reference. For example, on a
                         // 640-pixel-wide screen a 10 px move is reported as 20.
-                        deltaPosition *= 1280.0f / Screen.width;
+                        deltaPosition *= Config._nguiScreenPixelWidth / Screen.width;
                         // Moved
                         _scrollCb(TouchPhase.Moved, deltaPosition);
                     }
@@ -121,7 +121,7 @@ public class ScrollSensor
                         if (touch.phase == TouchPhase.Moved)
                         {
                             Vector3 info = touch.deltaPosition;
-                            info *= 1280.0f / Screen.width;
+                            info *= Config._nguiScreenPixelWidth / Screen.width;
                             // Moved
                             _scrollCb(TouchPhase.Moved, info);
                         }

@@ -32,9 +32,9 @@ public class Skill
 		string skillData = Db.GetStr(Table.Name.skill, skillId.ToString(), "data");
 		skillData = skillData.Replace("HERO_ATK_RANGE", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", Config._heroAtkRange));
 		// Values are formatted with one decimal place, so 0.5 becomes "0.5" and 1 becomes "1.0".
-		skillData = skillData.Replace("HERO2_BASIC_ATK_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", 0.5f));
-		skillData = skillData.Replace("DRONE1_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", 1f));
-		skillData = skillData.Replace("DRONE2_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", 2f));
+		skillData = skillData.Replace("HERO2_BASIC_ATK_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", Balancing._hero2BasicAtkCooltime));
+		skillData = skillData.Replace("DRONE1_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", Balancing._drone1Cooltime));
+		skillData = skillData.Replace("DRONE2_COOLTIME", string.Format(CultureInfo.InvariantCulture, "{0:0.0}", Balancing._drone2Cooltime));
 
 		// attr
 		int skillKey = (skillId * 100) + skillLv;

@@ -79,13 +79,13 @@ public class SkillPage
                 // an empty label.
                 switch(skillCode)
                 {
-                    case 1021:
+                    case SkillId.Hero2_A:
                         topLabel = "A";
                         break;
-                    case 1022:
+                    case SkillId.Hero2_B:
                         topLabel = "B";
                         break;
-                    case 1023:
+                    case SkillId.Hero2_C:
                         topLabel = "C";
                         break;
                     default:
@@ -162,9 +162,7 @@ public class SkillPage
         if (moveIconToCenter == true)
         {
             var prevPos = _itemIconListTr.localPosition;
-            // Must stay equal to _itemIconInterval in magnitude, or the centred icon would not
-            // line up with the drag limits.
-            var targetPos = new Vector3(-150f * _curItemIdx, prevPos.y, 0f);
+            var targetPos = new Vector3(-_itemIconInterval * _curItemIdx, prevPos.y, 0f);
             _listTrLocalPosTransition = new SinTransition_Vector3(Time.time, Time.time + 0.2f, prevPos, targetPos, Mathf.PI * 0.5f);
         }
 
@@ -234,7 +232,7 @@ public class SkillPage
                     {
                         // Clamped so the list can move between the first icon centred (0) and the
                         // last one centred (-150*(Count-1)).
-                        var minX = -150f * (_skillIdList.Count - 1);
+                        var minX = -_itemIconInterval * (_skillIdList.Count - 1);
                         var maxX = 0f;
 
                         var prevPos = _itemIconListTr.localPosition;
@@ -245,10 +243,10 @@ public class SkillPage
                     // While dragging, the selection switches to the first icon nearer to the
                     // centre than the current one, with no re-centring; the slide to centre only
                     // happens on release.
-                    var centerPosX = -150f * _curItemIdx;
+                    var centerPosX = -_itemIconInterval * _curItemIdx;
                     for (var i = 0; i < _skillIdList.Count; ++i)
                     {
-                        var posX = -150f * i;
+                        var posX = -_itemIconInterval * i;
                         if (i != _curItemIdx && Mathf.Abs(posX - _itemIconListTr.localPosition.x) < Mathf.Abs(centerPosX - _itemIconListTr.localPosition.x))
                         {
                             ShowItemInfo(i, false);

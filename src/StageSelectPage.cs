@@ -62,7 +62,7 @@ public class StageSelectPage
 
         _itemInterval = sampleTr.GetComponent<UISprite>().width + kItemGap;
 
-        const float scrSize_x = 1280f;
+        const float scrSize_x = Config._nguiScreenPixelWidth;
         // Sized to cover a 1280-wide screen plus 3 spare views, so views can be repositioned
         // without gaps showing at the edges during scrolling.
         var itemCnt = (int)(scrSize_x / _itemInterval) + 3;
@@ -80,7 +80,7 @@ public class StageSelectPage
 
         // Stages 0 to 51: stage 0 is shown as the play guide and stage 51 as the infinite stage;
         // these two numbers are also checked in SetItemRes.
-        for (var i = 0; i <= 51; ++i)
+        for (var i = 0; i <= Const.INFINITY_STAGE_NO; ++i)
         {
             var item = new Item();
             item._stageNo = i;
@@ -161,7 +161,7 @@ public class StageSelectPage
         {
             nameStr = "PLAY GUIDE";
         }
-        else if (item._stageNo == 51)
+        else if (item._stageNo == Const.INFINITY_STAGE_NO)
         {
             nameStr = "INFINITE";
         }
@@ -182,7 +182,7 @@ public class StageSelectPage
         {
             itemRes._tr.Find("ClearIcon").gameObject.SetActive(true);
         }
-        else if(item._stageNo < 51)
+        else if(item._stageNo < Const.INFINITY_STAGE_NO)
         {
             rewardTr.Find("Label").gameObject.SetActive(true);
             if (ClearReward.GetUnlockSkillCode(item._stageNo) > 0)
@@ -238,12 +238,12 @@ public class StageSelectPage
             }
             else
             {
-                Util.Assert(item._stageNo == 51);
+                Util.Assert(item._stageNo == Const.INFINITY_STAGE_NO);
             }
         }
         else
         {
-            Util.Assert(item._stageNo == 51);
+            Util.Assert(item._stageNo == Const.INFINITY_STAGE_NO);
         }
     }
 

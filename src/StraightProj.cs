@@ -96,7 +96,7 @@ public class StraightProj : Projectile {
         _projLocalPos = initialLocalPos;
 
         Util.Assert(_tr == null);
-        _tr = MainFrame._projObjPool.Acquire(projSampleName, 30);
+        _tr = MainFrame._projObjPool.Acquire(projSampleName, GameObjDepth._projectile);
         _tr.localPosition = _projLocalPos;
         _tr.localScale = new Vector3((_advDir.x > 0f) ? 1 : -1f, 1f, 1f);
         if (projSampleName == "Hero2_0") {
@@ -104,7 +104,7 @@ public class StraightProj : Projectile {
         } else if (projSampleName == "ProjHeroB") {
             // Only this sample jitters its drawn position. The logical position in _projLocalPos
             // stays on the straight line.
-            _shaker.Start(new Vector2(30f, 30f), float.MaxValue, 1f / 30);
+            _shaker.Start(new Vector2(30f, 30f), float.MaxValue, GameConst.demoDeltaTime);
         } else if (projSampleName == "BeeNeedle") {
         } else {
             Util.Assert(false, projSampleName);

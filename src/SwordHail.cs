@@ -59,7 +59,7 @@ public class SwordHail : CharSpcObj {
             }
 
             if (_state == State.Drop) {
-                _dropVelocity += 9800f * Time.deltaTime;
+                _dropVelocity += Config._gravityAcc * Time.deltaTime;
                 float velY = _dropVelocity * Time.deltaTime;
                 Vector3 curPos = _swordHailTr.localPosition;
                 Vector3 dirVec = _targetLocalPos - curPos;

@@ -153,7 +153,7 @@ public class Tile
             // separates jump sprites (0) from ground tiles (1).
             if (_type == Type.Solid || _type == Type.Bridge || _type == Type.Jump)
             {
-                _tr = MainFrame._spriteObjPool.Acquire("Tile", _type == Type.Jump ? 0 : 1);
+                _tr = MainFrame._spriteObjPool.Acquire("Tile", _type == Type.Jump ? GameObjDepth._mapJump : GameObjDepth._mapTile);
 
                 UISprite sprite = _tr.GetComponent<UISprite>();
                 // The sprite is 152 units wide while tiles are spaced 150 apart, which overlaps
@@ -220,19 +220,19 @@ public class Tile
         {
             case Dir.Left:
                 // Tiles are 150 units square, so the bounds of tile x=3 are 450 and 600.
-                bound = _x * 150f;
+                bound = _x * GameConst.tileSize;
                 break;
 
             case Dir.Right:
-                bound = _x * 150f + 150f;
+                bound = _x * GameConst.tileSize + GameConst.tileSize;
                 break;
 
             case Dir.Down:
-                bound = _y * 150f;
+                bound = _y * GameConst.tileSize;
                 break;
 
             case Dir.Up:
-                bound = _y * 150f + 150f;
+                bound = _y * GameConst.tileSize + GameConst.tileSize;
                 break;
 
             default:

@@ -46,7 +46,7 @@ public class TitlePage
         // Free
         _freeGoldButtonTr = _tr.Find("Bn_Free_GetGold");
         // Must match the 1000 granted in OnClick.
-        _freeGoldButtonTr.Find("LabelGold").GetComponent<UILabel>().text = 1000.ToString();
+        _freeGoldButtonTr.Find("LabelGold").GetComponent<UILabel>().text = Balancing.kFreeGoldMax.ToString();
 
         // See Ads
         {
@@ -55,7 +55,7 @@ public class TitlePage
 
             var diaLabelTr = _seeAdsButtonTr.Find("Diamond/LabelDiamond");
             // Must match the 200 passed to ShowRewardVideo.
-            diaLabelTr.GetComponent<UILabel>().text = 200.ToString();
+            diaLabelTr.GetComponent<UILabel>().text = Balancing.kSeeAds_RewardGem.ToString();
         }
     }
 
@@ -101,7 +101,7 @@ public class TitlePage
             var passedSecAfterFreeGoldGet = Util.GetUnixTime_UtcNow() - MainFrame._userData._freeGoldGetUnixTime;
             // 7200 seconds = 2 hours between free gold claims, measured in UTC seconds from the
             // last claim.
-            if (passedSecAfterFreeGoldGet >= 7200)
+            if (passedSecAfterFreeGoldGet >= Balancing.kFreeGold_IntervalSec)
             {
                 _freeGoldButtonTr.Find("Label").gameObject.SetActive(true);
                 _freeGoldButtonTr.Find("Time").gameObject.SetActive(false);
@@ -109,7 +109,7 @@ public class TitlePage
             }
             else
             {
-                var passedSecToNextFreeGold = 7200 - passedSecAfterFreeGoldGet;
+                var passedSecToNextFreeGold = Balancing.kFreeGold_IntervalSec - passedSecAfterFreeGoldGet;
                 _freeGoldButtonTr.Find("Label").gameObject.SetActive(false);
                 _freeGoldButtonTr.Find("Time").gameObject.SetActive(true);
                 _freeGoldButtonTr.Find("Time").GetComponent<UILabel>().text = Util.MakeHourMinSecStr(passedSecToNextFreeGold);
@@ -125,7 +125,7 @@ public class TitlePage
 
             var passedSecAfterSeeAdsGemGet = Util.GetUnixTime_UtcNow() - MainFrame._userData._seeAdsGemGetUnixTime;
             // 21600 seconds = 6 hours between ad gem rewards.
-            if (passedSecAfterSeeAdsGemGet >= 21600)
+            if (passedSecAfterSeeAdsGemGet >= Balancing.kSeeAds_RewardGem_IntervalSec)
             {
                 if (UnityIAP.HasReceipt(ProductID.NoAds) == true)
                 {
@@ -140,13 +140,13 @@ public class TitlePage
             {
                 _seeAdsButtonTr.Find("Time").gameObject.SetActive(true);
 
-                var passedSecToNextSeeAdsGem = 21600 - passedSecAfterSeeAdsGemGet;
+                var passedSecToNextSeeAdsGem = Balancing.kSeeAds_RewardGem_IntervalSec - passedSecAfterSeeAdsGemGet;
                 _seeAdsButtonTr.Find("Time").GetComponent<UILabel>().text = Util.MakeHourMinSecStr(passedSecToNextSeeAdsGem);
             }
 
             // Needs the cooldown to be over and either the no-ads purchase or a ready video;
             // otherwise the click would reach the assert in OnClick.
-            if (passedSecAfterSeeAdsGemGet >= 21600 && (UnityIAP.HasReceipt(ProductID.NoAds) == true || AdsReward.IsReadyRewardVideo() == true))
+            if (passedSecAfterSeeAdsGemGet >= Balancing.kSeeAds_RewardGem_IntervalSec && (UnityIAP.HasReceipt(ProductID.NoAds) == true || AdsReward.IsReadyRewardVideo() == true))
             {
                 Util.SetUIButtonEnabled(_seeAdsButtonTr, true);
             }
@@ -184,9 +184,9 @@ public class TitlePage
                     var passedSecAfterFreeGoldGet = Util.GetUnixTime_UtcNow() - MainFrame._userData._freeGoldGetUnixTime;
                     // Checked again at click time, because the button state is refreshed only once
                     // per second.
-                    if (passedSecAfterFreeGoldGet >= 7200)
+                    if (passedSecAfterFreeGoldGet >= Balancing.kFreeGold_IntervalSec)
                     {
-                        MainFrame._userData.AddGold(1000);
+                        MainFrame._userData.AddGold(Balancing.kFreeGoldMax);
 
                         // The claim time is reset right after granting, which starts the next 2
                         // hour wait.
@@ -196,7 +196,7 @@ public class TitlePage
                         RefreshButtons();
 
                         var formatStr = Db.GetStr(Table.Name.str, "bepaid_gold", "str_" + MainFrame._userData._languageCode);
-                        var msgStr = string.Format(formatStr, 1000);
+                        var msgStr = string.Format(formatStr, Balancing.kFreeGoldMax);
                         MainFrame._commonUi.ShowDisappearCenterMsg(msgStr, 50, 3f);
                     }
                 }
@@ -204,7 +204,7 @@ public class TitlePage
             case "Bn_SeeAds_GetDiamond":
                 {
                     var passedSecAfterSeeAdsGemGet = Util.GetUnixTime_UtcNow() - MainFrame._userData._seeAdsGemGetUnixTime;
-                    if (passedSecAfterSeeAdsGemGet >= 21600)
+                    if (passedSecAfterSeeAdsGemGet >= Balancing.kSeeAds_RewardGem_IntervalSec)
                     {
                         // Disabled at once so repeated taps cannot start a second video before the
                         // reward handler runs.
@@ -220,7 +220,7 @@ public class TitlePage
                         {
                             if (AdsReward.IsReadyRewardVideo() == true)
                             {
-                                AdsReward.ShowRewardVideo(MainFrame._common.Handle_SeeAds_GetDiamond_Finished, AdsReward.Type.Dia, 200);
+                                AdsReward.ShowRewardVideo(MainFrame._common.Handle_SeeAds_GetDiamond_Finished, AdsReward.Type.Dia, Balancing.kSeeAds_RewardGem);
                             }
                             else
                             {

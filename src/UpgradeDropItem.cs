@@ -38,7 +38,7 @@ public class UpgradeDropItem : DropItem {
     SetLocalPos(saveUpgItemLocalPos);
     _drop = new Drop(saveUpgItemLocalPos, Drop._delayTime2);
     // Lifetime includes the 2-second drop delay, so the total is 17 seconds.
-    _finishTime = Time.time + Drop._delayTime2 + 15.0f; // 15 seconds will be remained on map.
+    _finishTime = Time.time + Drop._delayTime2 + Balancing._dropItemLifeDur; // 15 seconds will be remained on map.
 
     // Upgrade item info display.
     UpgItemIcon upgItemIcon = _tr.GetComponent<UpgItemIcon>();

@@ -165,8 +165,8 @@ public class UserData
                  bundleVersionCode < 12 ) {
                 // ゲームデータが存在しないので初期化.
                 _restoreData = new RestoreData();
-                _restoreData.gold = 10000;
-                _restoreData.gem = 3000;
+                _restoreData.gold = Balancing.kInitialSupplyGold;
+                _restoreData.gem = Balancing.kInitialSupplyGem;
                 _gameData = new GameData();
                 _gameData.gold = _restoreData.gold;
                 _gameData.gem = _restoreData.gem;
@@ -281,7 +281,7 @@ public class UserData
         // 遭遇記録データ.
         {
             _recordData = new RecordData();
-            _recordData.hero2RecordData.tryingStageNo = 51;
+            _recordData.hero2RecordData.tryingStageNo = Const.INFINITY_STAGE_NO;
             _recordData.hero2RecordData.tryingStageClearPhaseNo = 0;
             // Stage 51 with phase 0 matches the rule GetTryingStageData asserts for the endless
             // stage.
@@ -601,7 +601,7 @@ public class UserData
     public int GetSkillLv( int skillId )
     {
         // Skills with no stored entry are level 1; the level is 1 plus the purchase count.
-        int lv = 1;
+        int lv = Balancing._initialSkillLv;
         for ( int skillDataCnt = 0; skillDataCnt < _gameData.hero2Data.skillDataList.Count; skillDataCnt++ ) {
             if ( _gameData.hero2Data.skillDataList[ skillDataCnt ].id == skillId ) {
                 lv += _gameData.hero2Data.skillDataList[ skillDataCnt ].buyCnt;
@@ -709,7 +709,7 @@ public class UserData
     {
         // Every item counts once by default, so an item with no entry gives 1.
         int expandCnt = GetEqItemExpandCnt( itemId );
-        return 1 + expandCnt;
+        return Balancing.kInitialEqItemCnt + expandCnt;
     }
 
     // <summary>
@@ -851,11 +851,11 @@ public class UserData
         tryingStageNo = _recordData.hero2RecordData.tryingStageNo;
         // 51 is the endless stage: its phase count is kept in infiniteStageClearPhaseNo, not in
         // the hero record.
-        if ( tryingStageNo < 51 ) {
+        if ( tryingStageNo < Const.INFINITY_STAGE_NO ) {
             tryingStageClearPhaseNo = _recordData.hero2RecordData.tryingStageClearPhaseNo;
         }
         else {
-            Util.Assert( tryingStageNo == 51 );
+            Util.Assert( tryingStageNo == Const.INFINITY_STAGE_NO );
             Util.Assert( _recordData.hero2RecordData.tryingStageClearPhaseNo == 0 );
             tryingStageClearPhaseNo = _recordData.infiniteStageClearPhaseNo;
         }
@@ -869,7 +869,7 @@ public class UserData
         // Only the stage being tried can be cleared, and only below 51, so progress advances one
         // stage at a time and stops at the endless stage.
         Util.Assert( newClearStageNo == _recordData.hero2RecordData.tryingStageNo );
-        Util.Assert( newClearStageNo < 51 );
+        Util.Assert( newClearStageNo < Const.INFINITY_STAGE_NO );
         _recordData.hero2RecordData.tryingStageNo = newClearStageNo + 1;
         _recordData.hero2RecordData.tryingStageClearPhaseNo = 0;
 
@@ -882,14 +882,14 @@ public class UserData
     public void SetNewClearPhaseNo( int tryingStageNo, int newClearPhaseNo )
     {
         Util.Assert( tryingStageNo == _recordData.hero2RecordData.tryingStageNo );
-        if ( tryingStageNo < 51 ) {
+        if ( tryingStageNo < Const.INFINITY_STAGE_NO ) {
             // Phase counts must strictly increase; a repeat or lower number trips the assert but
             // is still stored.
             Util.Assert( newClearPhaseNo > _recordData.hero2RecordData.tryingStageClearPhaseNo );
             _recordData.hero2RecordData.tryingStageClearPhaseNo = newClearPhaseNo;
         }
         else {
-            Util.Assert( tryingStageNo == 51 );
+            Util.Assert( tryingStageNo == Const.INFINITY_STAGE_NO );
             Util.Assert( newClearPhaseNo > _recordData.infiniteStageClearPhaseNo );
             _recordData.infiniteStageClearPhaseNo = newClearPhaseNo;
         }

@@ -222,7 +222,7 @@ public class Walker : Character
 
 					if (hasJumpTile == true)
 					{
-						Jump_(4000.0f, false);
+						Jump_(Config._schanzeJumpVelocity, false);
 					}
 					else
 					{
@@ -295,7 +295,7 @@ public class Walker : Character
 				{
 					// Gravity is 9800 units per second squared; while rising, velocity is clamped
 					// at zero so the apex frame is seen.
-					_yVelocity -= 9800f * Time.deltaTime;
+					_yVelocity -= Config._gravityAcc * Time.deltaTime;
 					_yVelocity = Mathf.Max(_yVelocity, 0f);
 				}
 				else
@@ -306,7 +306,7 @@ public class Walker : Character
 						_jumpHighestY = appliedLocalPos.y;
 					}
 
-					_yVelocity -= 9800f * Time.deltaTime;
+					_yVelocity -= Config._gravityAcc * Time.deltaTime;
 				}
 			}
 			else if (IsAlive())
@@ -330,7 +330,7 @@ public class Walker : Character
 				if (hasJumpTile == true)
 				{
 					// Landing on a jump tile bounces the walker at 4000 instead of landing.
-					Jump_(4000.0f, false);
+					Jump_(Config._schanzeJumpVelocity, false);
 				}
 				else
 				{
@@ -615,7 +615,7 @@ public class Walker : Character
 			{
 				Move(stepMoveDir, true);
 			}
-			_beSteppedMoveDirFixTime = Time.time + 0.6f;
+			_beSteppedMoveDirFixTime = Time.time + Balancing.kMonsterBeSteppedMoveDirFixDur;
 		}
 	}
 }

@@ -10,7 +10,7 @@ public class ZbirdSonic : CharSpcObj {
     }
     public void Init(Character owner, Vector3 initialPos, float speed, float advDir) {
         _owner = owner;
-        _tr = MainFrame._projObjPool.Acquire("ZbirdSonic", 30);
+        _tr = MainFrame._projObjPool.Acquire("ZbirdSonic", GameObjDepth._projectile);
         _tr.localPosition = initialPos;
         _spriteAni = new SpriteAni();
         _spriteAni.Init(_tr.GetComponent<UISprite>(), MainFrame._aniInfoMgr.GetAniInfo("Proj", "ZbirdSonic"));
