@@ -96,10 +96,10 @@ public class AutoAcqItem
 		// Example: after 0.5 s at 60 fps the speed is about 2450.
 		_acquireMoveVelocity += 4900f * Time.deltaTime;
 		float moveDist = _acquireMoveVelocity * Time.deltaTime;
-		float magnitude = toHero.magnitude;
+		float distToHero = toHero.magnitude;
 		// Within one step or half the hero's width counts as pickup, so it cannot overshoot and
 		// oscillate.
-		if (magnitude <= moveDist || magnitude <= MainFrame._battleObjMgr._hero._bodyWidth / 2f)
+		if (distToHero <= moveDist || distToHero <= MainFrame._battleObjMgr._hero._bodyWidth / 2f)
 		{
 			// Gold and gems are credited only to a living hero; Exp adds nothing here. Either way
 			// the item finishes.

@@ -213,8 +213,8 @@ public class BattleObjMgr
 
 				if( MainFrame._state == MainFrame.State.Battle && monster.IsAlive() && this._hero.IsAlive() && Util.Intersects( monster.GetBodyBoxColList(), this._hero.GetBodyBoxColList() ) )
 				{
-					Vector3 monsterStepOnArea = monster.GetTransform().localPosition;
-					float monsterTopY = monsterStepOnArea.y + monster.GetBodyHeight();
+					Vector3 monsterPos = monster.GetTransform().localPosition;
+					float monsterTopY = monsterPos.y + monster.GetBodyHeight();
 
 					// A stomp counts when the hero was falling either at the start of this update
 					// or now, and its jump peak was above the monster's top, e.g. a monster at
@@ -251,7 +251,7 @@ public class BattleObjMgr
 						bool isRisingAboveMonster = false;
 						if( this._hero._isMidair && this._hero._yVelocity >= 0 && this._hero._isStepOnMonsterJump == true )
 						{
-							if( this._hero._tr.localPosition.y >= monsterStepOnArea.y )
+							if( this._hero._tr.localPosition.y >= monsterPos.y )
 							{
 								isRisingAboveMonster = true;
 							}

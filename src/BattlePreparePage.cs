@@ -176,8 +176,8 @@ public class BattlePreparePage
 			if (clearLv == 0)
 			{
 				int nextAppearanceStageNo = -1;
-				int appearanceGroupNo = 0;
-				bool result = MonsterUtil.GetAppearancePhaseNoLv(charIdStr, ref nextAppearanceStageNo, ref appearanceGroupNo);
+				int monsterLv = 0;
+				bool result = MonsterUtil.GetAppearancePhaseNoLv(charIdStr, ref nextAppearanceStageNo, ref monsterLv);
 				Util.Assert(result == true, charIdStr);
 
 				if (result)
@@ -213,8 +213,8 @@ public class BattlePreparePage
 				charSprite.width = width;
 				charSprite.height = width;
 
-				string megaChapter = Db.GetStr(Table.Name.character, charIdStr, "ani_object_name");
-				monsterTr.Find("CharSprite").GetComponent<SpriteAniCmpt>().SetAni(megaChapter, "Idle");
+				string aniObjectName = Db.GetStr(Table.Name.character, charIdStr, "ani_object_name");
+				monsterTr.Find("CharSprite").GetComponent<SpriteAniCmpt>().SetAni(aniObjectName, "Idle");
 				monsterTr.Find("CharSprite").gameObject.SetActive(true);
 			}
 		}

@@ -95,11 +95,11 @@ public class BeeNeedleAtk : ActiveSkill {
                     StraightProj proj = MainFrame._battleObjMgr.GetAvailableProjectile(Projectile.Type.Hor) as StraightProj;
                     Util.Assert(_self.IsMonster());
                     Vector3 heroPos = MainFrame._battleObjMgr._hero.GetBodyCenterLocalPos();
-                    Vector3 dist = (heroPos - firenodeLocalPos);
-                    dist.Normalize();
+                    Vector3 dir = (heroPos - firenodeLocalPos);
+                    dir.Normalize();
                     // Zero acceleration and zero range make the needle fly until it hits something
                     // or reaches a wall; it does not penetrate and uses full attack.
-                    proj.Activate(_self, firenodeLocalPos, dist, AtkOrder.DirectAtk, "BeeNeedle",
+                    proj.Activate(_self, firenodeLocalPos, dir, AtkOrder.DirectAtk, "BeeNeedle",
                         projSpeed, 0f, 0f, KbackData.zero, StiffData.zero,
                         "Hit_BeeNeedle", string.Empty, string.Empty, false, 100f);
                 }

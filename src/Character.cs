@@ -435,13 +435,13 @@ public abstract class Character : DamageableEntity
             Util.Assert(_chId == "Hero2");
             for (int n = 0; n < SkillId._hero2SkillIdArray.Length; n++)
             {
-                int i = SkillId._hero2SkillIdArray[n];
-                if (Unlock.IsSkillUnlocked(i))
+                int skillId = SkillId._hero2SkillIdArray[n];
+                if (Unlock.IsSkillUnlocked(skillId))
                 {
-                    int skillLv = MainFrame._userData.GetSkillLv(i);
-                    string skillData = Skill.GetSkillData(i, skillLv);
+                    int skillLv = MainFrame._userData.GetSkillLv(skillId);
+                    string skillData = Skill.GetSkillData(skillId, skillLv);
                 
-                    switch (Skill.GetSkillType(i))
+                    switch (Skill.GetSkillType(skillId))
                     {
                         case Skill.Type.Active:
                             // List의 스킬 실행은 apply_order 오름차순.

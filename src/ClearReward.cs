@@ -159,20 +159,20 @@ public class ClearReward
 			strValue = Db.GetStr(Table.Name.stage, stageNo.ToString(), "unlock_eqitem");
 			if (strValue.Length > 0)
 			{
-				EqItemId key;
-				key = EqItem.ConvertToEqItemId(strValue);
+				EqItemId eqItemId;
+				eqItemId = EqItem.ConvertToEqItemId(strValue);
 				// The assert documents one unlock stage per item; Dictionary.Add would throw on a
 				// duplicate anyway.
-				Util.Assert(!_eqItemUnlockClearStageNoDict.ContainsKey(key));
-				_eqItemUnlockClearStageNoDict.Add(key, stageNo);
+				Util.Assert(!_eqItemUnlockClearStageNoDict.ContainsKey(eqItemId));
+				_eqItemUnlockClearStageNoDict.Add(eqItemId, stageNo);
 			}
 			strValue = Db.GetStr(Table.Name.stage, stageNo.ToString(), "unlock_upgitem");
 			if (strValue.Length > 0)
 			{
-				UpgItemId key2;
-				key2 = UpgItemUtil.ConvertToUpgItemId(strValue);
-				Util.Assert(!_upgItemUnlockClearStageNoDict.ContainsKey(key2));
-				_upgItemUnlockClearStageNoDict.Add(key2, stageNo);
+				UpgItemId upgItemId;
+				upgItemId = UpgItemUtil.ConvertToUpgItemId(strValue);
+				Util.Assert(!_upgItemUnlockClearStageNoDict.ContainsKey(upgItemId));
+				_upgItemUnlockClearStageNoDict.Add(upgItemId, stageNo);
 			}
 			intValue = Db.GetInt(Table.Name.stage, stageNo.ToString(), "unlock_skill", 0);
 			if (intValue > 0)

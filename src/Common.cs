@@ -19,7 +19,7 @@ public class Common
 		// Stores the grant time in UTC Unix time for the ad cooldown.
 		MainFrame._userData._seeAdsGemGetUnixTime = Util.GetUnixTime_UtcNow();
 		MainFrame._commonUi.RefreshMoney();
-		string text = string.Format(Db.GetStr(Table.Name.str, "bepaid_dia", "str_" + MainFrame._userData._languageCode), gemAmount);
-		MainFrame._commonUi.ShowDisappearCenterMsg(text, 50, 3f, 0f, true);
+		string msg = string.Format(Db.GetStr(Table.Name.str, "bepaid_dia", "str_" + MainFrame._userData._languageCode), gemAmount);
+		MainFrame._commonUi.ShowDisappearCenterMsg(msg, 50, 3f, 0f, true);
 	}
 }

@@ -47,7 +47,7 @@ public class CowBarrelAtk : ActiveSkill
         _atkSpeedMul = atkSpeedMul; // 멤버 변수인 _atkTime에 적용되므로, _atkTime 설정보다 먼저 기록해줘야 합니다.
         _activeableTime = Time.time + CalcFinalCooltime(_setting.cooltime, atkSpeedMul);
 
-		_self._aniMgr.Play(_setting.prepareAniName, /* isForced= */true, /* speekMul= */_atkSpeedMul);
+		_self._aniMgr.Play(_setting.prepareAniName, /* loop= */true, /* speed= */_atkSpeedMul);
         // The wind-up is scaled by the speed multiplier, so a faster attacker reaches the attack
         // frame sooner.
         _atkTime = Time.time + Util.CalcSpeedMulAppliedDur(_setting.prepareDur, _atkSpeedMul);
@@ -59,7 +59,7 @@ public class CowBarrelAtk : ActiveSkill
         // Start.
         if (_atkTime != 0f && Time.time >= _atkTime)
         {
-            _self._aniMgr.Play(_setting.aniName, /* isForced= */false, /* speekMul= */_atkSpeedMul);
+            _self._aniMgr.Play(_setting.aniName, /* loop= */false, /* speed= */_atkSpeedMul);
             _atkTime = 0f;
         }
     }
@@ -78,8 +78,8 @@ public class CowBarrelAtk : ActiveSkill
                 int phaseNo = Mathf.Min(_self._monsterSpawnPhaseNo, MonsterUtil._physicalFinalPhaseNo);
                 int monsterLv = Db.GetInt(Table.Name.monster_set, phaseNo.ToString(), "low_monster_lv");
                 // The barrel is spawned at the "CowBarrel" node with this monster as its owner.
-                Character cow = MainFrame._battleObjMgr.CreateMonster("CowBarrel", monsterLv, _self._monsterSpawnPhaseNo, Character.MonsterGrade.Invalid, _self.GetNodeLocalPos("CowBarrel"),  _self);
-                var walker = cow as Walker;
+                Character barrel = MainFrame._battleObjMgr.CreateMonster("CowBarrel", monsterLv, _self._monsterSpawnPhaseNo, Character.MonsterGrade.Invalid, _self.GetNodeLocalPos("CowBarrel"),  _self);
+                var walker = barrel as Walker;
                 // Force-moving in the owner's facing direction sends the barrel rolling without
                 // any AI decision.
                 walker.Move(_self._charDir, /* isForceMove= */ true);

@@ -132,7 +132,7 @@ public class DashAtk : ActiveSkill
         float curX = _self._tr.localPosition.x;
         _self._skillMoveXTransition = new SinTransition_float(curTime, curTime + finalDashDur, curX, curX + signedFinalDashDist, Mathf.PI * 0.5f);
 
-        _self._aniMgr.Play(_setting.aniName, /* isForced= */false, atkSpeedMul);
+        _self._aniMgr.Play(_setting.aniName, /* loop= */false, atkSpeedMul);
 
         MainFrame._fxMgr.Play_GroundSmoke(_self._tr.position, _self._charDir);
         MainFrame._soundMgr.PlayFx(SoundMgr.FxType.HeroDash);

@@ -73,34 +73,34 @@ public class Db
 					Util.Assert(j == lines.Length - 1);
 					continue;
 				}
-				int count = table._datasList.Count;
-				List<string> list = new List<string>();
+				int rowIdx = table._datasList.Count;
+				List<string> row = new List<string>();
 				for (int k = 0; k < cells.Length; k++)
 				{
-					string text = cells[k];
-					if (text.Length > 0 && text[text.Length - 1] == '\r')
+					string cell = cells[k];
+					if (cell.Length > 0 && cell[cell.Length - 1] == '\r')
 					{
-						text = text.Remove(text.Length - 1);
+						cell = cell.Remove(cell.Length - 1);
 					}
 					if (j == 0)
 					{
 						// The header row only fills the column map; duplicate column names throw
 						// on Add.
-						table._colName_datasIdx.Add(text, k);
+						table._colName_datasIdx.Add(cell, k);
 						continue;
 					}
-					list.Add(text);
+					row.Add(cell);
 				}
 				if (j != 0)
 				{
-					string key = list[0];
+					string id = row[0];
 					// The first cell is the row id; duplicate ids throw on Add.
-					table._id_datasListIdx.Add(key, count);
-					table._datasList.Add(list);
+					table._id_datasListIdx.Add(id, rowIdx);
+					table._datasList.Add(row);
 				}
 				else
 				{
-					Util.Assert(list.Count == 0);
+					Util.Assert(row.Count == 0);
 				}
 			}
 			_tableName_table.Add(name, table);

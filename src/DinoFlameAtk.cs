@@ -46,7 +46,7 @@ public class DinoFlameAtk : ActiveSkill
         _atkSpeedMul = atkSpeedMul; // 멤버 변수인 _atkTime에 적용되므로, _atkTime 설정보다 먼저 기록해줘야 합니다.
         _activeableTime = Time.time + CalcFinalCooltime(_setting.cooltime, atkSpeedMul);
 
-		_self._aniMgr.Play(_setting.prepareAniName, /* isForced= */true, /* speekMul= */_atkSpeedMul);
+		_self._aniMgr.Play(_setting.prepareAniName, /* loop= */true, /* speed= */_atkSpeedMul);
         _atkTime = Time.time + Util.CalcSpeedMulAppliedDur(_setting.prepareDur, _atkSpeedMul);
     }
 
@@ -55,7 +55,7 @@ public class DinoFlameAtk : ActiveSkill
         // Zero marks "no pending switch", so the attack animation starts once per Start.
         if (_atkTime != 0f && Time.time >= _atkTime)
         {
-            _self._aniMgr.Play(_setting.aniName, /* isForced= */false, /* speekMul= */_atkSpeedMul);
+            _self._aniMgr.Play(_setting.aniName, /* loop= */false, /* speed= */_atkSpeedMul);
             _atkTime = 0f;
         }   
     }
@@ -69,16 +69,16 @@ public class DinoFlameAtk : ActiveSkill
                 var muzzleLocalPos = Vector3.zero;
                 var firePos = _self.GetTransform().localPosition;
                 var fireDir = new Vector3(_self._charDir, 0f, 0f);
-                var parabola = MainFrame._battleObjMgr.GetAvailableProjectile(Projectile.Type.Chase) as ChaseProj;
+                var chase = MainFrame._battleObjMgr.GetAvailableProjectile(Projectile.Type.Chase) as ChaseProj;
 
                 // Speed and turn rate scale with attack speed; for example at multiplier 1.5 they
                 // are 1200 and 135.
                 float speed = 800f * _atkSpeedMul;
                 float rotSpeed = 90f * _atkSpeedMul;
-                parabola.Activate(_self, "DinoFlame", speed, rotSpeed, firePos, fireDir, "Hit_DinoFlame");
+                chase.Activate(_self, "DinoFlame", speed, rotSpeed, firePos, fireDir, "Hit_DinoFlame");
                 // The projectile is moved onto the "DinoFlame" node after Activate, which replaces
                 // firePos as the start point.
-                parabola._tr.position = _self._tr.Find("DinoFlame").position;
+                chase._tr.position = _self._tr.Find("DinoFlame").position;
             } 
             else if (spriteAniEvent == SpriteAni.SpriteAniEvent.End)
             {

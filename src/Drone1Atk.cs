@@ -41,7 +41,7 @@ public class Drone1Atk : ActiveSkill
 
         _activeableTime = Time.time + CalcFinalCooltime(_setting.cooltime, atkSpeedMul);
 
-		_self._aniMgr.Play(_setting.aniName, /* isForced= */false, /* speekMul= */atkSpeedMul);
+		_self._aniMgr.Play(_setting.aniName, /* loop= */false, /* speed= */atkSpeedMul);
     }
 
     public override void Finish(bool isKnockbackFinish = false)
@@ -65,9 +65,9 @@ public class Drone1Atk : ActiveSkill
 
                 // create_hit_eff_entity
                 // drone_u1_b_B_hit_1_0.png ~ drone_u1_b_B_hit_4_4.png.
-                Vector3 dronePos = enemy.GetBodyCenterLocalPos() + Quaternion.AngleAxis(Random.Range(0f, 359f), Vector3.forward) * Vector3.right * Random.Range(0f, enemy.GetBodyWidth() / 2f);
+                Vector3 hitFxPos = enemy.GetBodyCenterLocalPos() + Quaternion.AngleAxis(Random.Range(0f, 359f), Vector3.forward) * Vector3.right * Random.Range(0f, enemy.GetBodyWidth() / 2f);
                 // The upper bound is inclusive, so one of four effects, 1 to 4, is picked.
-                MainFrame._fxMgr.Play_LocalPos("DroneAHit" + Util.RandomIntMaxInclusive(1, 4), dronePos);
+                MainFrame._fxMgr.Play_LocalPos("DroneAHit" + Util.RandomIntMaxInclusive(1, 4), hitFxPos);
 
                 MainFrame._soundMgr.PlayFx(SoundMgr.FxType.Drone1Shot);
             }            

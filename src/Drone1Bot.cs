@@ -89,9 +89,9 @@ public class Drone1Bot : Bot
 				}
 				else
 				{
-					Character character = MainFrame._battleObjMgr.GetCharacter(_targetInstId);
+					Character target = MainFrame._battleObjMgr.GetCharacter(_targetInstId);
 					// Distance is measured from the hero, not the drone, plus the target's radius.
-					if ((character.GetBodyCenterLocalPos() - _parent.GetBodyCenterLocalPos()).magnitude > GetTargetReleaseRange() + character._bodyRadius)
+					if ((target.GetBodyCenterLocalPos() - _parent.GetBodyCenterLocalPos()).magnitude > GetTargetReleaseRange() + target._bodyRadius)
 					{
 						_targetInstId = 0;
 					}
@@ -186,17 +186,17 @@ public class Drone1Bot : Bot
 		}
 		case State.AttackTarget:
 		{
-			Character character = MainFrame._battleObjMgr.GetCharacter(_targetInstId);
+			Character target = MainFrame._battleObjMgr.GetCharacter(_targetInstId);
 			// Sticks to the target's position, so a moving target is tracked exactly.
-			Vector3 localPosition = character._tr.localPosition + _relativePosFromTarget;
-			if (!_atkFlinchYTrans._bool)
+			Vector3 localPosition = target._tr.localPosition + _relativePosFromTarget;
+			if (!_atkFlinchYTrans._isRunning)
 			{
 				if (_self._curSkill == null && _self._skillList[0].IsCooltimeFinished())
 				{
 					// A 0.1 s dip of 15 units with a half sine phase (PI) plays before firing,
 					// rising and returning to 0.
 					_atkFlinchYTrans.Reset(Time.time, Time.time + _atkFlinchDur, 0f, _atkFlinchY, Mathf.PI);
-					_atkFlinchYTrans._bool = true;
+					_atkFlinchYTrans._isRunning = true;
 				}
 			}
 			else
@@ -207,7 +207,7 @@ public class Drone1Bot : Bot
 					// Assumes the skill stayed ready during the 0.1 s dip.
 					Util.Assert(_self._curSkill == null && _self._skillList[0].IsCooltimeFinished());
 					_self.Attack(0);
-					_atkFlinchYTrans._bool = false;
+					_atkFlinchYTrans._isRunning = false;
 				}
 			}
 			_self._tr.localPosition = localPosition;
@@ -218,15 +218,15 @@ public class Drone1Bot : Bot
 
 	private Vector3 RandRelativePosFromTarget()
 	{
-		Character character = MainFrame._battleObjMgr.GetCharacter(_targetInstId);
-		if (character == null)
+		Character target = MainFrame._battleObjMgr.GetCharacter(_targetInstId);
+		if (target == null)
 		{
 			Util.Assert(false);
 			return Vector3.zero;
 		}
-		float halfWidth = character._bodyWidth / 2f;
+		float halfWidth = target._bodyWidth / 2f;
 		// Aims over the target: within its width horizontally, 50 to 100 units above its height.
-		return new Vector3(Random.Range(-halfWidth, halfWidth), character._bodyHeight + 50f + Random.Range(0f, 50f), 0f);
+		return new Vector3(Random.Range(-halfWidth, halfWidth), target._bodyHeight + 50f + Random.Range(0f, 50f), 0f);
 	}
 
 	/// <summary>
@@ -247,7 +247,7 @@ public class Drone1Bot : Bot
 			_relativePosFromTarget = RandRelativePosFromTarget();
 			break;
 		case State.AttackTarget:
-			_atkFlinchYTrans._bool = false;
+			_atkFlinchYTrans._isRunning = false;
 			break;
 		}
 		_state = newState;

@@ -51,7 +51,7 @@ public class Drone2Atk : ActiveSkill
         _atkSpeedMul = atkSpeedMul;
         _activeableTime = Time.time + CalcFinalCooltime(_setting.cooltime, atkSpeedMul);
 
-		_self._aniMgr.Play(_setting.aniName, /* isForced= */false, /* speekMul= */_atkSpeedMul);
+		_self._aniMgr.Play(_setting.aniName, /* loop= */false, /* speed= */_atkSpeedMul);
     }
 
     public override void Finish(bool isKnockbackFinish = false)
@@ -69,13 +69,13 @@ public class Drone2Atk : ActiveSkill
             // The projectile goes up at a random tilt, not in the facing direction.
             var fireDir = Quaternion.AngleAxis(Random.Range(-15f, 15f), Vector3.forward) * Vector3.up;
 
-            int delayLv = _self._upgradeMgr.GetUpgradeLv(UpgItemId.Drone2);
+            int upgradeLv = _self._upgradeMgr.GetUpgradeLv(UpgItemId.Drone2);
             // Each upgrade level adds 2%; for example level 5 gives 1.10, so speed 1320 and turn
             // rate 396.
-            float atkRange = (100f + delayLv * 2) / 100f;
+            float upgradeMul = (100f + upgradeLv * 2) / 100f;
 
             var chase = MainFrame._battleObjMgr.GetAvailableProjectile(Projectile.Type.Chase) as ChaseProj;
-            chase.Activate(_self, _setting.projName, 1200f * atkRange, 360f * atkRange, firePos, fireDir, "Hit_Drone2", SoundMgr.FxType.Drone2Shot.ToString(), SoundMgr.FxType.Drone2Hit.ToString());
+            chase.Activate(_self, _setting.projName, 1200f * upgradeMul, 360f * upgradeMul, firePos, fireDir, "Hit_Drone2", SoundMgr.FxType.Drone2Shot.ToString(), SoundMgr.FxType.Drone2Hit.ToString());
         }
         else if (spriteAniEvent == SpriteAni.SpriteAniEvent.End)
         {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class DroneUtil {
 
-    private const float kDoneAreaHalfWidth = 375f;
+    private const float kDroneAreaHalfWidth = 375f;
     private const float kDroneAreaHeight = 150f;
 
     ///////////////////////////////////////////////////////////////////////////////
@@ -31,7 +31,7 @@ public class DroneUtil {
         // x spans ±375; y starts at body height + 125 and adds up to 150 more, so a 100-tall hero
         // gives a y between 225 and 375.
         return new Vector3(
-            Random.Range(-kDoneAreaHalfWidth, kDoneAreaHalfWidth),
+            Random.Range(-kDroneAreaHalfWidth, kDroneAreaHalfWidth),
             heroBodyHeight + KDrone1YFromHeroCap + Random.Range(0f, kDroneAreaHeight),
             0f
             );
@@ -45,7 +45,7 @@ public class DroneUtil {
         // Same band as drone 1 but based 75 higher (200 instead of 125), so the two drone kinds
         // tend to sit at different heights.
         return new Vector3(
-            Random.Range(-kDoneAreaHalfWidth, kDoneAreaHalfWidth),
+            Random.Range(-kDroneAreaHalfWidth, kDroneAreaHalfWidth),
             heroBodyHeight + KDrone2YFromHeroCap + Random.Range(0f, kDroneAreaHeight),
             0f
             );

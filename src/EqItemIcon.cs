@@ -25,8 +25,8 @@ public class EqItemIcon : MonoBehaviour {
 		// The prefab is found once under the UI root and cached for every later Create.
 		// MainFrame._uiRootTr must be set before the first call.
 		if (_prefabGo == null) {
-			Transform go = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/EqItemIcon");
-			_prefabGo = go.gameObject;
+			Transform prefabTr = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/EqItemIcon");
+			_prefabGo = prefabTr.gameObject;
 		}
 		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent);
 		Transform createTr = createGameObject.transform;

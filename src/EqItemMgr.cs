@@ -20,16 +20,16 @@ public class SnowflakeEqItem : EqItem
 	}
 
 	/// <summary>
-	/// itemCnt is ignored; the string table text is formatted with 80 as the percent and 0.5 as the
-	/// multiplier.
+	/// itemCnt is ignored; the string table text is formatted with the damage percent and the
+	/// freeze seconds.
 	/// </summary>
 	public static string GetDesc(int itemCnt)
 	{
 		var percentDamageBonus = Balancing._snowflakeAtkPowerPctg;
-		var dmgMul = Balancing._snowflakeStiffDur;
+		var stiffDur = Balancing._snowflakeStiffDur;
 
 		var desc = Db.GetStr(Table.Name.eq_item, EqItemId.Snowflake.ToString(), "desc_" + MainFrame._userData._languageCode);
-		return string.Format(desc, percentDamageBonus, dmgMul);
+		return string.Format(desc, percentDamageBonus, stiffDur);
 	}
 
 	public override EqItemId GetItemId()
@@ -89,10 +89,10 @@ public class SnowflakeEqItem : EqItem
 
 		// An upgrade value of 20 gives a multiplier of 1.2, so the orbit swings between 480 and
 		// 600 units and turns at 86.4 degrees per second.
-		var tmusLv = _owner._overallValue.GetValue(UpgItemId.Snowflake);
+		var upgInc = _owner._overallValue.GetValue(UpgItemId.Snowflake);
 		var rotRadiusMul = 1f;
-		if (tmusLv > 0)
-			rotRadiusMul = (100 + tmusLv) / 100f;
+		if (upgInc > 0)
+			rotRadiusMul = (100 + upgInc) / 100f;
 
 		var distCycle = GetDistCycle(rotRadiusMul);
 		var distMin = GetDistFromCenterMin(rotRadiusMul);
@@ -125,13 +125,13 @@ public class SnowflakeEqItem : EqItem
 						MainFrame._battleObjMgr._battleCameraShaker.Start(Shaker.Preset.Snowflake);
 						var hitFx = MainFrame._fxMgr.Play_LocalPos("Hit_Snowflake", snowflake._projTr.localPosition, 1f, false);
 						var fxSubComp = SpriteSubComponent.GetSpriteSubComponent(hitFx._tr);
-						const float iconWidth = 60f;
-						const float iconHeight = 40f;
-						var leftBottom = new Vector2(-1f * iconWidth * 0.5f, -1f * iconHeight * 0.5f);
-						var rightTop = new Vector2(iconWidth * 0.5f, iconHeight * 0.5f);
+						const float vibWidth = 60f;
+						const float vibHeight = 40f;
+						var leftBottom = new Vector2(-1f * vibWidth * 0.5f, -1f * vibHeight * 0.5f);
+						var rightTop = new Vector2(vibWidth * 0.5f, vibHeight * 0.5f);
 						var vibrator = new Vibrator();
-						const float vibrateDur = 1f / 30f;
-						vibrator.Init(hitFx._tr, leftBottom, rightTop, vibrateDur);
+						const float vibrateCycle = 1f / 30f;
+						vibrator.Init(hitFx._tr, leftBottom, rightTop, vibrateCycle);
 						fxSubComp._spriteSubList.Add(vibrator);
 						MainFrame._soundMgr.PlayFx(SoundMgr.FxType.SnowflakeHit);
 						// Release before nulling so the projectile returns to the pool, then the

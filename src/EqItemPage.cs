@@ -50,15 +50,15 @@ public class EqItemPage {
 		// The slot-purchase entry always comes right after the equipment items, and the
 		// cross-promotion entry is last; Activate uses this index to jump to the slot entry.
 		_eqItemSlotIdx = _saleItemDataList.Count;
-		var saleItemData2 = new SaleItemData();
-		saleItemData2._saleItemType = SaleItemType.ItemSlot;
-		saleItemData2._value = 0;
-		_saleItemDataList.Add(saleItemData2);
+		var itemSlotData = new SaleItemData();
+		itemSlotData._saleItemType = SaleItemType.ItemSlot;
+		itemSlotData._value = 0;
+		_saleItemDataList.Add(itemSlotData);
 
-		var saleItemData3 = new SaleItemData();
-		saleItemData3._saleItemType = SaleItemType.CrossPromotion;
-		saleItemData3._value = 0;
-		_saleItemDataList.Add(saleItemData3);
+		var crossPromotionData = new SaleItemData();
+		crossPromotionData._saleItemType = SaleItemType.CrossPromotion;
+		crossPromotionData._value = 0;
+		_saleItemDataList.Add(crossPromotionData);
 
 		RefreshItemIcons();
 	}
@@ -121,15 +121,15 @@ public class EqItemPage {
 					break;
 				}
 
-				var obj = GameObject.Instantiate(prefab, _itemIconListTr);
-				obj.SetActive(true);
-				itemIconTr = obj.transform;
+				var itemIconGo = GameObject.Instantiate(prefab, _itemIconListTr);
+				itemIconGo.SetActive(true);
+				itemIconTr = itemIconGo.transform;
 
 				// Clearing tweenTarget stops the button from tinting the sprite, whose alpha
 				// ShowItemInfo sets to mark the selected icon.
 				itemIconTr.GetComponent<UIButton>().tweenTarget = null;
 
-				obj.name = string.Format("ItemIcon_{0}", i);
+				itemIconGo.name = string.Format("ItemIcon_{0}", i);
 				// Icon i sits at x = 150 * i, matching the -150 * index list offset used when
 				// centring.
 				itemIconTr.localPosition = new Vector3(_itemIconInterval * i, 0, 0);
@@ -207,11 +207,11 @@ public class EqItemPage {
 			_tr.Find("ItemInfo/Desc").GetComponent<UILabel>().text = EqItem.GetDesc(eqItemId);
 
 			// 사용하기 vs 강화하기
-			var useBn = _tr.Find("Bn_UpgradeItem");
+			var upgradeBn = _tr.Find("Bn_UpgradeItem");
 			// Below a count of 30 the upgrade button is shown beside the toggle; at 30 or more
 			// only the toggle is shown.
 			if (eqItemCnt < Balancing.kMaxEqItemCnt) {
-				ActivateAndSetPos(_tr.Find("Bn_ToggleUse"), useBn);
+				ActivateAndSetPos(_tr.Find("Bn_ToggleUse"), upgradeBn);
 			}
 			else {
 				ActivateAndSetPos(_tr.Find("Bn_ToggleUse"));
@@ -224,20 +224,20 @@ public class EqItemPage {
 			var costType = Price.GetEqItemExpandCostType(eqItemId, eqItemExpandCnt);
 			var cost = Price.GetEqItemExpandCost(eqItemId, eqItemExpandCnt);
 			if (costType == Price.CostType.Gold) {
-				useBn.Find("Gold").gameObject.SetActive(true);
-				useBn.Find("Dia").gameObject.SetActive(false);
-				useBn.Find("Gold/Gold").GetComponent<UILabel>().text = cost.ToString();
+				upgradeBn.Find("Gold").gameObject.SetActive(true);
+				upgradeBn.Find("Dia").gameObject.SetActive(false);
+				upgradeBn.Find("Gold/Gold").GetComponent<UILabel>().text = cost.ToString();
 			}
 			else if (costType == Price.CostType.Gem) {
-				useBn.Find("Gold").gameObject.SetActive(false);
-				useBn.Find("Dia").gameObject.SetActive(true);
-				useBn.Find("Dia/Dia").GetComponent<UILabel>().text = cost.ToString();
+				upgradeBn.Find("Gold").gameObject.SetActive(false);
+				upgradeBn.Find("Dia").gameObject.SetActive(true);
+				upgradeBn.Find("Dia/Dia").GetComponent<UILabel>().text = cost.ToString();
 			}
 			else {
 				Util.Assert(false);
 			}
 			// The label shows the count before and after one upgrade, for example "(x4 -> x5)".
-			useBn.Find("Label").GetComponent<UILabel>().text = string.Format("{0}\n(x{1} -> x{2})", Db.GetStr(Table.Name.str, "expand", "str_" + MainFrame._userData._languageCode), eqItemCnt, eqItemCnt + 1);
+			upgradeBn.Find("Label").GetComponent<UILabel>().text = string.Format("{0}\n(x{1} -> x{2})", Db.GetStr(Table.Name.str, "expand", "str_" + MainFrame._userData._languageCode), eqItemCnt, eqItemCnt + 1);
 
 			if (BeginnerInducer.EquipDrone1()) {
 				// The equip hint takes precedence over the upgrade hint when both apply.

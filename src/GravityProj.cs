@@ -55,8 +55,8 @@ public class GravityProj : Projectile {
     }
 
     public override void Deactivate() {
-        bool handlePrevVal = true;
-        Util.Assert(_isActive == handlePrevVal);
+        bool isActivePrevVal = true;
+        Util.Assert(_isActive == isActivePrevVal);
         _isActive = false;
 
         Util.Assert(_tr != null);

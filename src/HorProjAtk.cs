@@ -59,7 +59,7 @@ public class HorProjAtk : ActiveSkill
 
         _activeableTime = Time.time + CalcFinalCooltime(_setting.cooltime, atkSpeedMul);
 
-		_self._aniMgr.Play(_setting.aniName, /* isForced= */false, /* speekMul= */atkSpeedMul);
+		_self._aniMgr.Play(_setting.aniName, /* loop= */false, /* speed= */atkSpeedMul);
     }
 
     public override void Finish(bool isKnockbackFinish = false)

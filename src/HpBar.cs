@@ -34,12 +34,12 @@ public class HpBar : MonoBehaviour
 		for (int i = 0; i < t.childCount; i++)
 		{
 			Transform tChild = t.GetChild(i);
-			HpBar _h = tChild.GetComponent<HpBar>();
+			HpBar childHpBar = tChild.GetComponent<HpBar>();
 			// Only an active pooled bar already tied to this character's instance id counts as a
 			// match; inactive children are free for reuse.
-			if (tChild.gameObject.activeSelf && _h._character._instanceId == character._instanceId)
+			if (tChild.gameObject.activeSelf && childHpBar._character._instanceId == character._instanceId)
 			{
-				h = _h;
+				h = childHpBar;
 				break;
 			}
 		}

@@ -73,10 +73,10 @@ public class Lobby
         
         if (MainFrame._userData._isGameDataReset)
         {
-            string str = string.Format(Db.GetLanguageStr("update_game_data_reset_msg"), "0.902", UserData._gameDataResetBonusGold, UserData._gameDataResetBonusGem);
+            string resetMsg = string.Format(Db.GetLanguageStr("update_game_data_reset_msg"), "0.902", UserData._gameDataResetBonusGold, UserData._gameDataResetBonusGem);
             int fontSize = Db.GetLanguageStrFontSize("update_game_data_reset_msg");
             Util.Assert(fontSize > 0);
-            MainFrame._commonUi._notifyBox.AddMsgNotify(str, fontSize);
+            MainFrame._commonUi._notifyBox.AddMsgNotify(resetMsg, fontSize);
         }
     }
 
@@ -108,10 +108,10 @@ public class Lobby
         
         _tr.gameObject.SetActive(true);
         
-        bool _isFirstEntry = false;
+        bool isFirstEntry = false;
         if (null == _unlockState)
         {
-            _isFirstEntry = true;
+            isFirstEntry = true;
             _unlockState = new UnlockState();
         }
         else
@@ -193,7 +193,7 @@ public class Lobby
             _unlockState = currUnlockState;
         }
         
-        SetPage(_isFirstEntry ? Page.Title : Page.BattlePrepare);
+        SetPage(isFirstEntry ? Page.Title : Page.BattlePrepare);
         
         MainFrame._soundMgr.PlayBgm(SoundMgr.BgmType.Lobby);
     }

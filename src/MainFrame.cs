@@ -148,19 +148,19 @@ public class MainFrame : MonoBehaviour
             return;
         }
 
-        string s = string.Empty;
+        string errorCntStr = string.Empty;
 
         if (_assertFailedCnt > 0)
         {
-            s += string.Format("A({0})", _assertFailedCnt);
+            errorCntStr += string.Format("A({0})", _assertFailedCnt);
         }
 
         if (_exceptionCnt > 0)
         {
-            s += string.Format("\nE({0})", _exceptionCnt);
+            errorCntStr += string.Format("\nE({0})", _exceptionCnt);
         }
 
-        _errorCntLabel.text = s;
+        _errorCntLabel.text = errorCntStr;
     }
 
     /// <summary>

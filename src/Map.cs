@@ -191,10 +191,8 @@ public class Map
             }
         }
 
-        // Despite the names, these values are full screen sizes in battle-root units, so halving
-        // them below gives the half-width.
-        float battleScreenHalfWidth = 1280 * (1.0f / Config._battleRootLocalScale);
-        float battleScreenHalfHeight = 720 * (1.0f / Config._battleRootLocalScale);
+        float battleScreenWidth = Config._nguiScreenPixelWidth * (1.0f / Config._battleRootLocalScale);
+        float battleScreenHeight = Config._nguiScreenPixelHeight * (1.0f / Config._battleRootLocalScale);
 
         {
             // Camera limits run from the second column of the bottom row to the second-to-last
@@ -202,7 +200,7 @@ public class Map
             // through the battle manager, so this map must already be stored there.
             Tile tile = MainFrame._battleObjMgr._map._tileMap[1, 0];
             _battleCameraLocalPosMin = tile.GetLocalPos();
-            _battleCameraLocalPosMin.x += battleScreenHalfWidth / 2; // 화면 반폭은 뺄 수 없으므로... 
+            _battleCameraLocalPosMin.x += battleScreenWidth / 2; // 화면 반폭은 뺄 수 없으므로... 
         }
 
         {
@@ -210,7 +208,7 @@ public class Map
                 MainFrame._battleObjMgr._map._mapSize.x - 2, 
                 MainFrame._battleObjMgr._map._mapSize.y - 1];
             _battleCameraLocalPosMax = tile.GetLocalPos();
-            _battleCameraLocalPosMax.x -= battleScreenHalfWidth / 2;    // 화면 반폭은 뺄 수 없으므로...
+            _battleCameraLocalPosMax.x -= battleScreenWidth / 2;    // 화면 반폭은 뺄 수 없으므로...
         }
         
         Util.Assert(_battleCameraLocalPosMax.x > _battleCameraLocalPosMin.x && _battleCameraLocalPosMax.y > _battleCameraLocalPosMin.y);
@@ -366,20 +364,20 @@ public class Map
         int minDistTileCnt = battleScreenHalfHorTileCnt - 2;
         int spawnDirValue = 0;
 
-        Vector2i closeSpawnTile = GetScreenBoundaryMonsterSpawnTilePos(Dir.Left);
-        Vector2i farSpawnTile = GetScreenBoundaryMonsterSpawnTilePos(Dir.Right);
+        Vector2i leftSpawnTile = GetScreenBoundaryMonsterSpawnTilePos(Dir.Left);
+        Vector2i rightSpawnTile = GetScreenBoundaryMonsterSpawnTilePos(Dir.Right);
 
-        if (Mathf.Abs(closeSpawnTile.x - heroTilePos.x) < minDistTileCnt)
+        if (Mathf.Abs(leftSpawnTile.x - heroTilePos.x) < minDistTileCnt)
         {
             spawnDirValue = 1;
         }
-        else if (Mathf.Abs(farSpawnTile.x - heroTilePos.x) < minDistTileCnt)
+        else if (Mathf.Abs(rightSpawnTile.x - heroTilePos.x) < minDistTileCnt)
         {
             spawnDirValue = -1;
         }
         else spawnDirValue = (Util.RandomIntMaxInclusive(0, 1) == 0 ? -1 : 1);
         
-        Vector2i spawnTile = (spawnDirValue == 1 ? farSpawnTile : closeSpawnTile);
+        Vector2i spawnTile = (spawnDirValue == 1 ? rightSpawnTile : leftSpawnTile);
         return spawnTile;
     }
 

@@ -40,10 +40,10 @@ public class MonsterSpawnPortal
 			var sampleCharWidth = srcTr.GetComponent<UISprite>().width;
 			var charSpriteWidth = CharacterUtil.GetCharacterSpriteWidth(_charId, _lv);
 
-			var t = 0f;
-			var b = 0f;
-			var w = 0f;
-			var hasBody = CharacterUtil.GetBodyWidthHeight(srcTr, ref t, ref b, ref w);
+			var bodyWidth = 0f;
+			var bodyHeight = 0f;
+			var bodyRadius = 0f;
+			var hasBody = CharacterUtil.GetBodyWidthHeight(srcTr, ref bodyWidth, ref bodyHeight, ref bodyRadius);
 				
 			// movable is always true here, so every monster must have a body in its sample sprite.
 			Util.Assert(hasBody == movable);
@@ -51,16 +51,16 @@ public class MonsterSpawnPortal
 			// Body measurements are taken from the sample sprite and scaled to this monster's
 			// sprite width at its level.
 			var bodyMul = (float)charSpriteWidth / (float)sampleCharWidth;
-			t *= bodyMul;
-			b *= bodyMul;
-			w *= bodyMul;
+			bodyWidth *= bodyMul;
+			bodyHeight *= bodyMul;
+			bodyRadius *= bodyMul;
 
 			_portalTr = BtResMgr._monsterSpawnPortalResources.RequireRes();
 			_portalTr.localPosition = _localPos;
 
 			var sprite = _portalTr.Find("Sprite").GetComponent<UISprite>();
 
-			var size = (int)((t + b) * 0.5f);
+			var size = (int)((bodyWidth + bodyHeight) * 0.5f);
 			sprite.width = size;
 			sprite.height = size;
 

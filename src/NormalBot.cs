@@ -84,13 +84,13 @@ public class NormalBot : MonsterBotStateHandler {
             if (this._stateMgr._state == MonsterBotStateMgr.State.Chase) {
                 // This reads the hero with no null check, so it relies on the manager having
                 // already switched to Idle when there is no hero.
-                Vector3 pos = MainFrame._battleObjMgr._hero._tr.localPosition - this._self._tr.localPosition;
-                pos.Normalize();
-                this._self.SetCharDir(pos.x > 0f ? 1f : -1f);
+                Vector3 chaseDir = MainFrame._battleObjMgr._hero._tr.localPosition - this._self._tr.localPosition;
+                chaseDir.Normalize();
+                this._self.SetCharDir(chaseDir.x > 0f ? 1f : -1f);
 
                 // The direction is normalized, so the speed is the same at any distance to the
                 // hero.
-                this._self._tr.localPosition += pos * (this._self.CalcFinalMoveVelocity() * Time.deltaTime);
+                this._self._tr.localPosition += chaseDir * (this._self.CalcFinalMoveVelocity() * Time.deltaTime);
             } else if (this._stateMgr._state == MonsterBotStateMgr.State.Idle) {
                 this._self._tr.localPosition += this._flyIdleDir * (this._self.CalcFinalMoveVelocity() * Time.deltaTime);
             }

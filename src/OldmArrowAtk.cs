@@ -40,7 +40,7 @@ public class OldmArrowAtk : ActiveSkill
 
         _activeableTime = Time.time + CalcFinalCooltime(_setting.cooltime, atkSpeedMul);
 
-		_self._aniMgr.Play(_setting.aniName, /* isForced= */false, /* speekMul= */atkSpeedMul);
+		_self._aniMgr.Play(_setting.aniName, /* loop= */false, /* speed= */atkSpeedMul);
     }
 
     public override void Finish(bool isKnockbackFinish = false)
@@ -58,9 +58,9 @@ public class OldmArrowAtk : ActiveSkill
             var hero = MainFrame._battleObjMgr._hero;
             var arrowMuzzLocalPos = _self.GetNodeLocalPos("OldmArrow");
             // The target is the hero's body center at the moment of firing.
-            var heroSpineMidPos = MainFrame._battleObjMgr._hero.GetBodyCenterLocalPos();
+            var heroBodyCenterPos = MainFrame._battleObjMgr._hero.GetBodyCenterLocalPos();
             var arrow = new OldmArrow();
-            arrow.Init(_self, arrowMuzzLocalPos, heroSpineMidPos);
+            arrow.Init(_self, arrowMuzzLocalPos, heroBodyCenterPos);
             // The arrow is added to the owner's special object list, which is assumed to update it
             // from then on.
             _self._charSpcObjList.Add(arrow);

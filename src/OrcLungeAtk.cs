@@ -98,14 +98,14 @@ public class OrcLungeAtk : ActiveSkill
                 // 루프가 계속 진행되고 루프 종료 이벤트도 발생하지 않기 때문에 무한 정지 상태가 발생할 수 있습니다.
                 // 따라서 스킬이 동작하는 시간보다 조금 더 빨리 끝나도록 배속을 조절합니다. 이는 전반적으로 자연스러운 보간을 위해서입니다.
 
-                var aniInfoSrc = _self._aniMgr.GetAni(_setting.prepareAniName);
-                float srcAniDur = aniInfoSrc.GetSrcDur();
+                var srcAni = _self._aniMgr.GetAni(_setting.prepareAniName);
+                float srcAniDur = srcAni.GetSrcDur();
 
                 // The source length divided by the scaled duration gives the playback rate; for
                 // example a 0.5 s clip over 0.25 s plays at 2x.
                 float reliableAniSpeedMul = srcAniDur / Util.CalcSpeedMulAppliedDur(_setting.prepareDur, _atkSpeedMul);
 
-                _self._aniMgr.Play(_setting.prepareAniName, /* isForced= */ false, /* speekMul= */reliableAniSpeedMul);
+                _self._aniMgr.Play(_setting.prepareAniName, /* loop= */ false, /* speed= */reliableAniSpeedMul);
             }
             break;
 
@@ -122,11 +122,11 @@ public class OrcLungeAtk : ActiveSkill
                 _self._skillMoveXTransition = new SinTransition_float(Time.time, Time.time + _setting.lungeDur, curX, curX + signedLungeDist, Mathf.PI * 0.5f);
 
                 // comment_often_copy.loop_animation
-                var aniInfoSrc = _self._aniMgr.GetAni(_setting.aniName);
-                float srcAniDur = aniInfoSrc.GetSrcDur();
+                var srcAni = _self._aniMgr.GetAni(_setting.aniName);
+                float srcAniDur = srcAni.GetSrcDur();
 
                 float reliableAniSpeedMul = srcAniDur / Util.CalcSpeedMulAppliedDur(_setting.lungeDur, _atkSpeedMul);
-                _self._aniMgr.Play(_setting.aniName, /* isForced= */ false, /* speekMul= */reliableAniSpeedMul);
+                _self._aniMgr.Play(_setting.aniName, /* loop= */ false, /* speed= */reliableAniSpeedMul);
 
                 MainFrame._fxMgr.Play_GroundSmoke(_self._tr.position, _self._charDir);
             }

@@ -71,7 +71,7 @@ public class ParabolaProjAtk : ActiveSkill
         Util.Assert(GetRemainedCooltime() == 0f);
 
         _activeableTime = Time.time + CalcFinalCooltime(_setting.cooltime, atkSpeedMul);
-		_self._aniMgr.Play(_setting.aniName, /* isForced= */false, /* speekMul= */atkSpeedMul);
+		_self._aniMgr.Play(_setting.aniName, /* loop= */false, /* speed= */atkSpeedMul);
     }
 
     public override void Finish(bool isKnockbackFinish = false)
@@ -88,7 +88,7 @@ public class ParabolaProjAtk : ActiveSkill
             
             DamageableEntity hitEnt = MainFrame._battleObjMgr._hero;
             // (ass_cnst) 보스 몬스터는 몬스터와 같은 높이의 발판에 위치함.
-            float range = _self.GetBodyWidth() / 2f * _self._charDir; // 몬스터 전신 크기 출력.
+            float minTargetDistance = _self.GetBodyWidth() / 2f * _self._charDir; // 몬스터 전신 크기 출력.
             // Signed by facing, so the clamp below keeps targets in front of the monster.
             float maxTargetDistance = _setting.range * _self._charDir;
             var myPos = _self.GetBodyCenterLocalPos();
@@ -96,7 +96,7 @@ public class ParabolaProjAtk : ActiveSkill
             var targetDistanceX = heroPos.x - myPos.x;
             // The x offset is clamped between half the body width and range on the facing side;
             // for example a width of 100 and range 300 facing left gives [-300, -50].
-            targetDistanceX = Util.MinMax(Mathf.Min(range, maxTargetDistance), targetDistanceX, Mathf.Max(range, maxTargetDistance));
+            targetDistanceX = Util.MinMax(Mathf.Min(minTargetDistance, maxTargetDistance), targetDistanceX, Mathf.Max(minTargetDistance, maxTargetDistance));
 
             Util.Assert(_setting.risingVelocity > 0);
             // The flight time comes from the rising velocity alone, which assumes landing at
@@ -107,8 +107,8 @@ public class ParabolaProjAtk : ActiveSkill
             float directVelocity = targetDistanceX / targetDuration;
 
             Vector3 muzzleVelocity = new Vector3(directVelocity, _setting.risingVelocity, 0f);
-            GravityProj arrow = MainFrame._battleObjMgr.GetAvailableProjectile(Projectile.Type.Parabola) as GravityProj;
-            arrow.Activate(this, myPos, muzzleVelocity, AtkOrder.DirectAtk);
+            GravityProj proj = MainFrame._battleObjMgr.GetAvailableProjectile(Projectile.Type.Parabola) as GravityProj;
+            proj.Activate(this, myPos, muzzleVelocity, AtkOrder.DirectAtk);
         }
         else if (spriteAniEvent == SpriteAni.SpriteAniEvent.End)
         {

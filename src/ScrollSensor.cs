@@ -120,10 +120,10 @@ public class ScrollSensor
                         Touch touch = Input.GetTouch(0);
                         if (touch.phase == TouchPhase.Moved)
                         {
-                            Vector3 info = touch.deltaPosition;
-                            info *= Config._nguiScreenPixelWidth / Screen.width;
+                            Vector3 deltaPosition = touch.deltaPosition;
+                            deltaPosition *= Config._nguiScreenPixelWidth / Screen.width;
                             // Moved
-                            _scrollCb(TouchPhase.Moved, info);
+                            _scrollCb(TouchPhase.Moved, deltaPosition);
                         }
                     }
                     else

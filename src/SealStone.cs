@@ -13,9 +13,9 @@ public class SealStone {
         _tr = BtResMgr._sealStoneResources.RequireRes();
         _tr.localPosition = spawnPos;
 
-        Animator elder = _tr.GetChild(0).GetChild(0).GetComponent<Animator>();
+        Animator animator = _tr.GetChild(0).GetChild(0).GetComponent<Animator>();
         // The child animator plays at 1/60 speed, which makes it very slow.
-        elder.speed = 1f / 60f;
+        animator.speed = 1f / 60f;
     }
 
     public void Uninit() {

@@ -14,7 +14,7 @@ public class SinTransition_float
 
     private float _sinMax;
 
-    public bool _bool;
+    public bool _isRunning;
     
     /// <summary>
     /// The default PI/2 eases out: at t 0.5, sin is about 0.707, so the value is 70.7% of the way.

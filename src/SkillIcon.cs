@@ -11,8 +11,8 @@ public class SkillIcon : MonoBehaviour {
 	public static SkillIcon Create(Transform parent, string goName, float scale, int baseDepth = 0)
 	{
 		if (_prefabGo == null) {
-			Transform go = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/SkillIcon");
-			_prefabGo = go.gameObject;
+			Transform prefabTr = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/SkillIcon");
+			_prefabGo = prefabTr.gameObject;
 		}
 		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent);
 		Transform createTr = createGameObject.transform;

@@ -109,10 +109,10 @@ public class TitlePage
             }
             else
             {
-                var passedSecToNextFreeGold = Balancing.kFreeGold_IntervalSec - passedSecAfterFreeGoldGet;
+                var remainedSecToNextFreeGold = Balancing.kFreeGold_IntervalSec - passedSecAfterFreeGoldGet;
                 _freeGoldButtonTr.Find("Label").gameObject.SetActive(false);
                 _freeGoldButtonTr.Find("Time").gameObject.SetActive(true);
-                _freeGoldButtonTr.Find("Time").GetComponent<UILabel>().text = Util.MakeHourMinSecStr(passedSecToNextFreeGold);
+                _freeGoldButtonTr.Find("Time").GetComponent<UILabel>().text = Util.MakeHourMinSecStr(remainedSecToNextFreeGold);
                 Util.SetUIButtonEnabled(_freeGoldButtonTr, false);
             }
         }
@@ -140,8 +140,8 @@ public class TitlePage
             {
                 _seeAdsButtonTr.Find("Time").gameObject.SetActive(true);
 
-                var passedSecToNextSeeAdsGem = Balancing.kSeeAds_RewardGem_IntervalSec - passedSecAfterSeeAdsGemGet;
-                _seeAdsButtonTr.Find("Time").GetComponent<UILabel>().text = Util.MakeHourMinSecStr(passedSecToNextSeeAdsGem);
+                var remainedSecToNextSeeAdsGem = Balancing.kSeeAds_RewardGem_IntervalSec - passedSecAfterSeeAdsGemGet;
+                _seeAdsButtonTr.Find("Time").GetComponent<UILabel>().text = Util.MakeHourMinSecStr(remainedSecToNextSeeAdsGem);
             }
 
             // Needs the cooldown to be over and either the no-ads purchase or a ready video;

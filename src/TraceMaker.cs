@@ -28,12 +28,12 @@ public class TraceMaker : SpriteSub
 		// seconds; the first one follows after one period.
 		if(Time.time > _nextTraceTime)
 		{
-			Fx mtFx = MainFrame._fxMgr.Play_LocalPos(
+			Fx traceFx = MainFrame._fxMgr.Play_LocalPos(
 				_traceFxName,
 				_tr.localPosition,
 				1f);
 
-			mtFx._tr.rotation = _tr.rotation;
+			traceFx._tr.rotation = _tr.rotation;
 
 			_nextTraceTime = Time.time + _tracePeriod;
 		}

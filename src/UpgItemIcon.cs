@@ -18,8 +18,8 @@ public class UpgItemIcon : MonoBehaviour {
 	public static UpgItemIcon Create(Transform parent, string goName, float scale = 1f, int baseDepth = 0)
 	{
 		if (_prefabGo == null) {
-			Transform go = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/UpgItemIcon");
-			_prefabGo = go.gameObject;
+			Transform prefabTr = MainFrame._uiRootTr.Find("UI/Prefabs/Icons/UpgItemIcon");
+			_prefabGo = prefabTr.gameObject;
 		}
 		GameObject createGameObject = GameObject.Instantiate(_prefabGo, parent);
 		Transform createTr = createGameObject.transform;

@@ -343,7 +343,7 @@ public class UserData
             for ( int skillDataCnt = 0; skillDataCnt < _gameData.hero2Data.skillDataList.Count; skillDataCnt++ ) {
                 // A skill with buyCnt 3 is at level 4, so the costs for levels 1, 2 and 3 are
                 // added back.
-                for ( int buyCnt = 1 + _gameData.hero2Data.skillDataList[ skillDataCnt ].buyCnt, lv = 1; lv < buyCnt; lv++ ) {
+                for ( int skillLv = 1 + _gameData.hero2Data.skillDataList[ skillDataCnt ].buyCnt, lv = 1; lv < skillLv; lv++ ) {
                     propertyGem += Price.GetSkillLvUpCostGem( lv );
                 }
             }

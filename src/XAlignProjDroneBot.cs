@@ -48,8 +48,8 @@ public class XAlignProjDroneBot : Bot {
             }
 
             // The height is jittered within a third of the target's body height around its center.
-            float howManyInvisibleAreaToBackside = this._atkTarget.GetBodyHeight() / 3f;
-            moveTargetPos.y = this._atkTarget.GetBodyCenterLocalPos().y + Random.Range(-howManyInvisibleAreaToBackside, howManyInvisibleAreaToBackside);
+            float heightJitter = this._atkTarget.GetBodyHeight() / 3f;
+            moveTargetPos.y = this._atkTarget.GetBodyCenterLocalPos().y + Random.Range(-heightJitter, heightJitter);
 
             // Returned relative to the hero so the slot follows the hero as it moves.
             return moveTargetPos - heroLocalPos;
@@ -149,16 +149,16 @@ public class XAlignProjDroneBot : Bot {
         float moveSpeed = moveVec.magnitude / _droneMoveDur;
 
         float moveMag = moveSpeed * Time.deltaTime;
-        Vector3 addMove = Vector3.zero;
+        Vector3 newLocalPos = Vector3.zero;
         // Lands exactly on the target instead of overshooting when a large deltaTime step would
         // pass it.
         if (moveMag > moveVec.magnitude) {
-            addMove = moveTargetLocalPos;
+            newLocalPos = moveTargetLocalPos;
         } else {
-            addMove = selfLocalPos + moveVec.normalized * moveMag;
+            newLocalPos = selfLocalPos + moveVec.normalized * moveMag;
         }
 
-        this._self._tr.localPosition = addMove;
+        this._self._tr.localPosition = newLocalPos;
 
         // 공격
         if (Time.time >= this._fireStartTime && this._atkTarget != null && this._self._skillList[0].IsCooltimeFinished()) {
