@@ -59,13 +59,12 @@ public class BattleMainPage
     /// </summary>
     public void Activate(ActivateType activateType)
     {
-        bool paused = true;
         _isActive = true;
         _tr.gameObject.SetActive(true);
         if (MainFrame._battle.IsPause() == false)
         {
             MainFrame._battle.Pause(true);
-            Util.Assert(MainFrame._battle.IsPause() == paused);
+            Util.Assert(MainFrame._battle.IsPause() == true);
         }
 
         SetActive_upperLayerActiveOffTrList(true);
@@ -369,10 +368,9 @@ public class BattleMainPage
 
     void HandleCountDownFinished(bool success)
     {
-        bool paused = true;
         if (success)
         {
-            Util.Assert(MainFrame._battle.IsPause() == paused);
+            Util.Assert(MainFrame._battle.IsPause() == true);
             MainFrame._battle.Pause(false);
             Util.Assert(MainFrame._battle.IsPause() == false);
         }

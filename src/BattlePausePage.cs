@@ -17,11 +17,10 @@ public class BattlePausePage
 
     public void Activate()
     {
-        bool paused = true;
         // The caller must already have paused the battle while the hero is alive; this page never
         // pauses it itself.
         Util.Assert(_isActive == false);
-        Util.Assert(MainFrame._battle.IsPause() == paused);
+        Util.Assert(MainFrame._battle.IsPause() == true);
         Util.Assert(MainFrame._battleObjMgr._hero.IsAlive());
 
         _isActive = true;

@@ -114,8 +114,6 @@ public class BeeBot : Bot {
 
                         // dir 갱신
                         Vector3 selfPos = this._self._tr.localPosition;
-                        Vector3 heroPosForCalcDir = selfPos;
-                        heroPosForCalcDir.y = hero.GetBodyCenterLocalPos().y;
 
                         Vector3 toHeroVec = hero._tr.localPosition - selfPos;
                         this._self.SetCharDir(toHeroVec.x > 0f ? 1f : -1f);

@@ -34,7 +34,7 @@ public class BtMonsterMgr {
 			SpawnData data = _spawnDataList[i];
 			data._spawnPortal.Update();
 			if (Time.time >= data._spawnTime) {
-				Character monst = MainFrame._battleObjMgr.CreateMonster(data._characterId, data._lv, data._phaseNo, data._grade, data._spawnPos);
+				MainFrame._battleObjMgr.CreateMonster(data._characterId, data._lv, data._phaseNo, data._grade, data._spawnPos);
 				data._spawnPortal.Uninit();
 				data._spawnPortal = null;
 				_spawnDataList.RemoveAt(i);

@@ -110,8 +110,7 @@ public class ChaseProj : Projectile {
     /// _isActive after each possible Deactivate for this reason.
     /// </summary>
     public override void Deactivate() {
-        bool isActivePrevVal = true;
-        Util.Assert(_isActive == isActivePrevVal);
+        Util.Assert(_isActive == true);
         _isActive = false;
 
         _boxCollider = null;

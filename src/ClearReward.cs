@@ -112,12 +112,10 @@ public class ClearReward
 	/// </summary>
 	public static void Init()
 	{
-		bool expected = true;
 		int stageNo;
 		for (stageNo = 0; Db.IsExist(Table.Name.stage, stageNo.ToString()); stageNo++)
 		{
-			int intValue;
-			intValue = Db.GetInt(Table.Name.stage, stageNo.ToString(), "reward_gold", 0);
+			int intValue = Db.GetInt(Table.Name.stage, stageNo.ToString(), "reward_gold", 0);
 			// Zero or blank rewards are not stored, so GetRewardGold returns 0 for them through
 			// the missing-key path.
 			if (intValue > 0)
@@ -129,8 +127,7 @@ public class ClearReward
 			{
 				_stageClearRewardGemDict.Add(stageNo, intValue);
 			}
-			string strValue;
-			strValue = Db.GetStr(Table.Name.stage, stageNo.ToString(), "unlock_misc");
+			string strValue = Db.GetStr(Table.Name.stage, stageNo.ToString(), "unlock_misc");
 			// Each misc unlock keeps only the last stage naming it; an unknown name asserts and is
 			// otherwise ignored.
 			if (strValue.Length > 0)
@@ -159,8 +156,7 @@ public class ClearReward
 			strValue = Db.GetStr(Table.Name.stage, stageNo.ToString(), "unlock_eqitem");
 			if (strValue.Length > 0)
 			{
-				EqItemId eqItemId;
-				eqItemId = EqItem.ConvertToEqItemId(strValue);
+				EqItemId eqItemId = EqItem.ConvertToEqItemId(strValue);
 				// The assert documents one unlock stage per item; Dictionary.Add would throw on a
 				// duplicate anyway.
 				Util.Assert(!_eqItemUnlockClearStageNoDict.ContainsKey(eqItemId));
@@ -169,8 +165,7 @@ public class ClearReward
 			strValue = Db.GetStr(Table.Name.stage, stageNo.ToString(), "unlock_upgitem");
 			if (strValue.Length > 0)
 			{
-				UpgItemId upgItemId;
-				upgItemId = UpgItemUtil.ConvertToUpgItemId(strValue);
+				UpgItemId upgItemId = UpgItemUtil.ConvertToUpgItemId(strValue);
 				Util.Assert(!_upgItemUnlockClearStageNoDict.ContainsKey(upgItemId));
 				_upgItemUnlockClearStageNoDict.Add(upgItemId, stageNo);
 			}
@@ -185,10 +180,9 @@ public class ClearReward
 			Util.Assert(strValue.Length <= 0);
 			strValue = Db.GetStr(Table.Name.stage, stageNo.ToString(), "unlock_artefact");
 			Util.Assert(strValue.Length <= 0);
-			bool isValid;
-			isValid = CheckData(stageNo);
+			bool isValid = CheckData(stageNo);
 			// CheckData must run after both reward dictionaries have this stage's entries.
-			Util.Assert(isValid == expected);
+			Util.Assert(isValid == true);
 		}
 		// At least 51 stages are expected, matching the 51 fallback used by the unlock getters.
 		Util.Assert(stageNo >= 51);

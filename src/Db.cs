@@ -110,8 +110,7 @@ public class Db
 	public static Table GetTable(Table.Name tableName)
 	{
 		Util.Assert(_tableName_table.ContainsKey(tableName));
-		Table result = _tableName_table[tableName];
-		return result;
+		return _tableName_table[tableName];
 	}
 
 	public static bool IsExist(Table.Name tableName, string id)

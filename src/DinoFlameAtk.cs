@@ -66,7 +66,6 @@ public class DinoFlameAtk : ActiveSkill
         {
             if (spriteAniEvent == SpriteAni.SpriteAniEvent.SpriteBegin && spriteAni._curSpriteIdx == _setting.fireSpriteIdx)
             {
-                var muzzleLocalPos = Vector3.zero;
                 var firePos = _self.GetTransform().localPosition;
                 var fireDir = new Vector3(_self._charDir, 0f, 0f);
                 var chase = MainFrame._battleObjMgr.GetAvailableProjectile(Projectile.Type.Chase) as ChaseProj;

@@ -41,7 +41,7 @@ public class Drone1EqItem : EqItem {
   }
 
   public override void AddCnt() {
-    Character tmp = MainFrame._battleObjMgr.CreateDrone("Drone1", _owner);
+    MainFrame._battleObjMgr.CreateDrone("Drone1", _owner);
     _cnt++;
   }
 

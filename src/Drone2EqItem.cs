@@ -40,7 +40,7 @@ public class Drone2EqItem : EqItem {
   }
 
   public override void AddCnt() {
-    Character tmp = MainFrame._battleObjMgr.CreateDrone("Drone2", _owner);
+    MainFrame._battleObjMgr.CreateDrone("Drone2", _owner);
     _cnt++;
   }
 

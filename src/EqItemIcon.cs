@@ -41,8 +41,7 @@ public class EqItemIcon : MonoBehaviour {
 	}
 	public static void Destroy(EqItemIcon eqItemIcon)
 	{
-		GameObject destoryGamObj = eqItemIcon.gameObject;
-		GameObject.Destroy(destoryGamObj);
+		GameObject.Destroy(eqItemIcon.gameObject);
 	}
 
 	/*****************************************************

@@ -31,10 +31,9 @@ public class EquipmentDropItem : DropItem {
     // The sprite is raised by half its height so its bottom edge sits on the landing point.
     _frameHalfHeight = _frameSprite.height / 2.0f;
 
-    Vector3 saveEqLocalPos = spawnPos;
 
-    SetLocalPos(saveEqLocalPos);
-    _drop = new Drop(saveEqLocalPos, Drop._delayTime2);
+    SetLocalPos(spawnPos);
+    _drop = new Drop(spawnPos, Drop._delayTime2);
     // Lifetime counts from the end of the drop delay, so the item stays 17 seconds after spawn.
     _finishTime = Time.time + Drop._delayTime2 + Balancing._dropItemLifeDur; // 15 seconds will be remained on map.
 

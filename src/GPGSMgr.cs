@@ -209,8 +209,7 @@ public class GPGSMgr : MonoBehaviour
 			// untouched.
 			if (bytes != null && bytes.Length > 0)
 			{
-				string loadedString = System.Text.Encoding.UTF8.GetString(bytes);
-				_loadedData = loadedString;
+				_loadedData = System.Text.Encoding.UTF8.GetString(bytes);
 
 				// Save The Loaded.
 				MainFrame._userData.Save(_loadedData);

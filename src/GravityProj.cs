@@ -55,8 +55,7 @@ public class GravityProj : Projectile {
     }
 
     public override void Deactivate() {
-        bool isActivePrevVal = true;
-        Util.Assert(_isActive == isActivePrevVal);
+        Util.Assert(_isActive == true);
         _isActive = false;
 
         Util.Assert(_tr != null);

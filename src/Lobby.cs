@@ -100,7 +100,7 @@ public class Lobby
                         int randIdx = Util.RandomIntMaxExclusive(0, MainFrame._battleObjMgr._map._placeablePosList.Count);
                         Vector2i cellPos = MainFrame._battleObjMgr._map._placeablePosList[randIdx];
 
-                        Character monster = MainFrame._battleObjMgr.CreateMonster(code, lv,0, Character.MonsterGrade.Low, Util.TilePos2LocalPos(cellPos));
+                        MainFrame._battleObjMgr.CreateMonster(code, lv,0, Character.MonsterGrade.Low, Util.TilePos2LocalPos(cellPos));
                     }
                 }
             }

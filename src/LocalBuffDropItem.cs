@@ -71,9 +71,8 @@ public class LocalBuffDropItem : DropItem {
     areaUiSprite.color = _color;
     _areaTr.gameObject.SetActive(false);
 
-    Vector3 localPos = spawnPos;
-    _tr.localPosition = localPos;
-    _drop = new Drop(localPos, Drop._delayTime2);
+    _tr.localPosition = spawnPos;
+    _drop = new Drop(spawnPos, Drop._delayTime2);
 
     _descLabel = _tr.Find("Desc").GetComponent<UILabel>();
     _timeLabel = _tr.Find("Time").GetComponent<UILabel>();

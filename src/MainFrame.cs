@@ -360,8 +360,6 @@ public class MainFrame : MonoBehaviour
     {
         try
         {
-            bool isPaused = !hasFocus;
-
             // Losing or gaining focus both pause an active, unpaused battle, and the pause page
             // opens only if Pause reports success.
             if (_state == State.Battle && !_battle.IsPause())

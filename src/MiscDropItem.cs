@@ -70,11 +70,10 @@ public class MiscDropItem : DropItem {
         break;
     }
 
-    Vector3 saveDropItemLocalPos = spawnPos;
-    _tr.localPosition = saveDropItemLocalPos;
+    _tr.localPosition = spawnPos;
     // Color is reset because pooled objects may still hold a faded alpha from earlier use.
     _frameSprite.color = Color.white;
-    _drop = new Drop(saveDropItemLocalPos, Drop._delayTime1);
+    _drop = new Drop(spawnPos, Drop._delayTime1);
   }
 
   public override void Uninit() {

@@ -79,8 +79,6 @@ public class NormalBot : MonsterBotStateHandler {
         // Flyers are moved here every frame, because direction decisions alone do not move a
         // Flyer.
         if (this._moveType == MoveType.Fly) {
-            Flyer thisFlyer = this._self as Flyer;
-
             if (this._stateMgr._state == MonsterBotStateMgr.State.Chase) {
                 // This reads the hero with no null check, so it relies on the manager having
                 // already switched to Idle when there is no hero.

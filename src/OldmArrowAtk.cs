@@ -55,7 +55,6 @@ public class OldmArrowAtk : ActiveSkill
         {
             Util.Assert(_self.GetTeam() == Team.Monster);
 
-            var hero = MainFrame._battleObjMgr._hero;
             var arrowMuzzLocalPos = _self.GetNodeLocalPos("OldmArrow");
             // The target is the hero's body center at the moment of firing.
             var heroBodyCenterPos = MainFrame._battleObjMgr._hero.GetBodyCenterLocalPos();

@@ -42,10 +42,8 @@ public class PlayGuidePlayMgr : PlayMgr {
 			}
 		}
 		if (_gotoNextStateTime != 0f && Time.time >= _gotoNextStateTime) {
-			State newState;
 			// Timed states advance to the next enum value, so the State order is the flow order.
-			newState = (State)((int)_state + 1);
-			SetState(newState);
+			SetState((State)((int)_state + 1));
 		}
 		if (_heroController != null) {
 			_heroController.Update();

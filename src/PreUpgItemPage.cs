@@ -25,7 +25,6 @@ public class PreUpgItemPage {
 	}
 
 	public void Activate() {
-		bool result = true;
 		_isActive = true;
 		_tr.gameObject.SetActive(true);
 		MainFrame._commonUi._heroInfoTr.gameObject.SetActive(false);
@@ -33,7 +32,7 @@ public class PreUpgItemPage {
 		// paused.
 		if (MainFrame._battle.IsPause() == false) {
 			MainFrame._battle.Pause(true);
-			Util.Assert(MainFrame._battle.IsPause() == result);
+			Util.Assert(MainFrame._battle.IsPause() == true);
 		}
 		MainFrame._userData.ClearExpiredPreUpgItems();
 		_purchasedUpgItemIdList = MainFrame._userData.GetPreUpgItemIdList();

@@ -70,7 +70,6 @@ public class RosePollenAtk : ActiveSkill
 
 		if (spriteAniEvent == SpriteAni.SpriteAniEvent.IndexChange && _setting.fireSpriteIdx == spriteAni._curSpriteIdx)
 		{
-			Vector3 baseLocalPos = _self._tr.localPosition;
 			Vector3 nodeLocalPos = _self.GetNodeLocalPos("RosePollen");
 
 			// Each pollen picks a random placeable tile, lifts it by 0 to 5 tiles, then jitters up

@@ -27,8 +27,7 @@ public class SkillIcon : MonoBehaviour {
 	}
 	public static void Destroy(SkillIcon skillIcon)
 	{
-		GameObject destoryGamObj = skillIcon.gameObject;
-		GameObject.Destroy(destoryGamObj);
+		GameObject.Destroy(skillIcon.gameObject);
 	}
 
 	/*****************************************************

@@ -119,8 +119,7 @@ public class StraightProj : Projectile {
     }
 
     public override void Deactivate() {
-        bool isActivePrevVal = true;
-        Util.Assert(_isActive == isActivePrevVal);
+        Util.Assert(_isActive == true);
         _isActive = false;
         _shaker.Stop();
 

@@ -36,8 +36,7 @@ public class UpgItemIcon : MonoBehaviour {
 	}
 	public static void Destroy(UpgItemIcon upgItemIcon)
 	{
-		GameObject destoryGamObj = upgItemIcon.gameObject;
-		GameObject.Destroy(destoryGamObj);
+		GameObject.Destroy(upgItemIcon.gameObject);
 	}
 
 	/*****************************************************

@@ -33,10 +33,9 @@ public class UpgradeDropItem : DropItem {
     // Half the frame height lifts the sprite onto the landing point and is also the touch radius.
     _frameHalfHeight = _frameSprite.height / 2.0f;
 
-    Vector3 saveUpgItemLocalPos = spawnPos;
 
-    SetLocalPos(saveUpgItemLocalPos);
-    _drop = new Drop(saveUpgItemLocalPos, Drop._delayTime2);
+    SetLocalPos(spawnPos);
+    _drop = new Drop(spawnPos, Drop._delayTime2);
     // Lifetime includes the 2-second drop delay, so the total is 17 seconds.
     _finishTime = Time.time + Drop._delayTime2 + Balancing._dropItemLifeDur; // 15 seconds will be remained on map.
 

@@ -456,7 +456,7 @@ public class Walker : Character
 
 		if (syncCharDir == true && newMoveDir != 0)
 		{
-			bool dirChanged = SetCharDir(newMoveDir);
+			SetCharDir(newMoveDir);
 		}
 
 		if (newMoveDir != _moveDir)
@@ -549,14 +549,12 @@ public class Walker : Character
 
 		_moveDir = 0;
 	
-		float popupDur = 0.05f;
-
 		float curTime = Time.time;
 		float beginX = _tr.localPosition.x;
 		float endX = beginX + kbackDist;
 		// Knockback eases from the current x to x plus kbackDist over 0.05 seconds; kbackDist
 		// carries the direction by its sign.
-		_knockbackTransition = new SinTransition_float(curTime, (curTime + popupDur), beginX, endX, Mathf.PI / 2);
+		_knockbackTransition = new SinTransition_float(curTime, (curTime + Config._knockbackDur), beginX, endX, Mathf.PI / 2);
 	}
 
 	public override void SetStiff(int stiffLv, float stiffDur, bool accumulate)
