@@ -48,7 +48,7 @@ public class BirdBot : Bot
 		_beginPos.y -= 750f;
 		_targetPos.y = _beginPos.y;
 		_self._tr.localPosition = _beginPos;
-		_self.SetCharDir((_beginPos.x < _targetPos.x) ? 1f : (-1f));
+		_self.SetCharDir((_beginPos.x < _targetPos.x) ? 1f : -1f);
 		_self._tr.Find("BirdBarrel").gameObject.SetActive(true);
 	}
 

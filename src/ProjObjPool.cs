@@ -43,12 +43,12 @@ public class ProjObjPool
 			retTr.gameObject.name = (++_instanceCnt).ToString();
 		}
 
-		Util.CopyUISPriteSetting(
+		Util.CopyUISpriteSetting(
 			sampleTr.GetComponent<UISprite>(),
 			retTr.GetComponent<UISprite>(),
 			depth);
 
-		Util.CopyBoxCliider2DSetting(
+		Util.CopyBoxCollider2DSetting(
 			sampleTr.GetComponent<BoxCollider2D>(),
 			retTr.GetComponent<BoxCollider2D>());
 

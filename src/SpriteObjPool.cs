@@ -56,14 +56,14 @@ public class SpriteObjPool
 			retTr.gameObject.name = (++_instanceCnt).ToString();
 		}
 
-		Util.CopyUISPriteSetting(
+		Util.CopyUISpriteSetting(
 			sampleTr.GetComponent<UISprite>(),
 			retTr.GetComponent<UISprite>(),
 			depth);
 
 		if(sampleTr.GetComponent<BoxCollider2D>() != null)
 		{
-			Util.CopyBoxCliider2DSetting(
+			Util.CopyBoxCollider2DSetting(
 				sampleTr.GetComponent<BoxCollider2D>(),
 				retTr.GetComponent<BoxCollider2D>());
 		}

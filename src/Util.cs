@@ -298,7 +298,7 @@ public class Util
         return TilePos2LocalPos(tilePos.x, tilePos.y, isTileBottomPos);
     }
 
-    public static void CopyUISPriteSetting(UISprite src, UISprite des, int depth = int.MinValue)
+    public static void CopyUISpriteSetting(UISprite src, UISprite des, int depth = int.MinValue)
     {
         des.atlas = src.atlas;
         des.spriteName = src.spriteName;
@@ -315,7 +315,7 @@ public class Util
             des.depth = depth;
     }
 
-    public static void CopyBoxCliider2DSetting(BoxCollider2D src, BoxCollider2D des)
+    public static void CopyBoxCollider2DSetting(BoxCollider2D src, BoxCollider2D des)
     {
         des.size = src.size;
         des.offset = src.offset;
