@@ -116,8 +116,6 @@ public class HpBar : MonoBehaviour
 		Vector3 tarPos = owner._tr.localPosition;
 		float offsetY = owner.GetBodyHeight();
 
-		Vector3 cameraPos = MainFrame._battleObjMgr._battleCameraTr.localPosition;
-
 		Vector3 barPos = tarPos;
 		// Adds a fixed 40-unit gap above the body height.
 		barPos.y += offsetY + 40f;
