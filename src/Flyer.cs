@@ -51,7 +51,7 @@ public class Flyer : Character
 		{
 			// The run animation is capped at twice normal speed however fast the move multiplier
 			// gets.
-			_aniMgr.Play("Run", true, Mathf.Min(CalcMoveVelocityMul(), 2f));
+			_aniMgr.Play("Run", true, Mathf.Min(CalcMoveVelocityMul(), kRunAniPlaySpeedMax));
 		}
 		else
 		{

@@ -395,7 +395,7 @@ public class Walker : Character
 		else if (_moveDir != 0)
 		{
 			// Run animation speed follows move speed but is capped at double.
-			_aniMgr.Play("Run", true, Mathf.Min(CalcMoveVelocityMul(), 2f));
+			_aniMgr.Play("Run", true, Mathf.Min(CalcMoveVelocityMul(), kRunAniPlaySpeedMax));
 		}
 		else
 		{
