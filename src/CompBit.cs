@@ -5,7 +5,7 @@
 /// </summary>
 public class CompBit
 {
-	public const int Land = (int)(Tile.Type.Solid | Tile.Type.Bridge);
+	public const int Land = (int)Tile.Property.Meetable;
 
-	public const int MovingF = (int)Tile.Type.Solid;
+	public const int MovingF = (int)Tile.Property.Solid;
 }
